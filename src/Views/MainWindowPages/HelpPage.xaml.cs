@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace Portals.Views.MainWindowPages
+{
+
+    public partial class HelpPage : UserControl
+    {
+        public HelpPage()
+        {
+            // Must stay first: it builds this control's tree from the paired XAML file.
+            InitializeComponent();
+        }
+    }
+}
