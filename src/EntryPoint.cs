@@ -1,7 +1,7 @@
 using AutoUpdaterDotNET;
+using CommandLine;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Microsoft.Win32;
-using Portals.Localization;
 using Portals.Model;
 using Portals.Services.ProvidedServices;
 using Portals.Static;
@@ -223,7 +223,6 @@ namespace Portals
                 {
                     options.Dsn = "<SENTRY_DSN>";
                     options.AutoSessionTracking = true;
-                    options.EnableTracing = true;
                     options.Release = Assembly.GetExecutingAssembly().GetName().Version.ToString();
                     options.Environment = "prod";
                     options.TracesSampleRate = 0.25;
@@ -424,9 +423,9 @@ namespace Portals
                     bool createNew = false;
                     if (!String.IsNullOrWhiteSpace(options.Path))
                     {
-                        // The path must already be a valid, existing directory here, so the
-                        // Directory.Exists branch below never leads to folder creation.
-                        if (!Utils.Utils.IsDirectoryPathValidAndExists(options.Path))
+                        // A relative or invalid path is refused; a valid absolute path that does
+                        // not exist yet goes on to the Directory.Exists branch below.
+                        if (!Path.IsPathRooted(options.Path) || options.Path.IndexOfAny(Path.GetInvalidPathChars()) != -1)
                             return;
 
                         if (!Directory.Exists(options.Path))

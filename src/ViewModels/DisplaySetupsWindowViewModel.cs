@@ -3,7 +3,6 @@ namespace Portals.ViewModels
     using Portals.Model;
     using Portals.Properties;
     using Portals.Services.ProvidedServices;
-    using Portals.Static;
     using Portals.Utils;
     using Prism.Commands;
     using System;

@@ -7,7 +7,6 @@ using Portals.Static;
 using Portals.Utils;
 using Portals.Views;
 using Prism.Commands;
-using Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -428,6 +427,7 @@ namespace Portals.ViewModels
 
             SettingsService.Instance.License.IsLicensed = false;
             SettingsService.Instance.License.LicenseKey = "";
+            SerializerService.Instance.SaveLicense(SettingsService.Instance.License);
 
             NotifyPropertyChanged(nameof(IsLicensed));
             NotifyPropertyChanged(nameof(LicenseKey));

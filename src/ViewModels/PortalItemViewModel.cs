@@ -4,7 +4,6 @@ using Portals.Model;
 using Portals.Services;
 using Portals.Services.ProvidedServices;
 using Portals.Utils;
-using Portals.Views.Main;
 using System;
 using System.IO;
 using System.Timers;
@@ -25,20 +24,17 @@ namespace Portals.ViewModels
 
         void ExecuteRenameCommand()
         {
-            // This reads only the application-wide settings, while getName also honours per-portal
-            // overrides, so the displayed name and the rename rule can disagree when a portal
-            // overrides either setting.
+            // Uses the same effective (portal or application-wide) settings and the same
+            // case-insensitive link test as getName, so the rule matches the name being edited.
             string fileExtension = Path.GetExtension(ThisItem.FullPath).Trim();
-            if (SettingsService.Instance.AppSettings.PortalSettings.ShowFileExtensions.Value)
+            if (Parent.Parent.PtlSettings.ShowFileExtensions)
             {
-                // The comparison is case-sensitive, so ".LNK" or ".Url" is treated as an ordinary
-                // file and renamed without re-adding the extension.
-                if (fileExtension.Equals(".lnk") || fileExtension.Equals(".url"))
+                if (fileExtension.ToLower().Equals(".lnk") || fileExtension.ToLower().Equals(".url"))
                 {
                     // When links hide their extension, the rename box shows the name without
                     // ".lnk" or ".url", so the extension is appended again here; otherwise the
                     // typed text already contains it.
-                    if (SettingsService.Instance.AppSettings.PortalSettings.HideLinkUrl.Value)
+                    if (Parent.Parent.PtlSettings.HideLinkUrl)
                         FileIOService.Instance.RenameItem(ThisItem.FullPath, Path.GetDirectoryName(ThisItem.FullPath) + "\\" + RenameText + fileExtension);
                     else
                         FileIOService.Instance.RenameItem(ThisItem.FullPath, Path.GetDirectoryName(ThisItem.FullPath) + "\\" + RenameText);
@@ -370,8 +366,7 @@ namespace Portals.ViewModels
                 {
                     if (hideLinkUrl)
                     {
-                        // Lowercased here, so link detection for display is case-insensitive,
-                        // unlike the rename path.
+                        // Lowercased here, so link detection for display is case-insensitive.
                         if (Path.GetExtension(ThisItem.FullPath).ToLower().Equals(".lnk") || Path.GetExtension(ThisItem.FullPath).ToLower().Equals(".url"))
                             return (Path.GetFileNameWithoutExtension(ThisItem.FullPath));
                         else return (Path.GetFileName(ThisItem.FullPath));

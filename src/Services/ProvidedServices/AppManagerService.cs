@@ -1,6 +1,5 @@
 using AutoUpdaterDotNET;
 using Portals.Model;
-using Portals.Overlays.ViewModels;
 using Portals.Static;
 using Portals.ViewModels;
 using Portals.Views;
@@ -202,7 +201,10 @@ namespace Portals.Services.ProvidedServices
             }
 
             Log.Info("Setting up Saved Display Setups...");
-            DisplayService.Instance.DisplaySetups.AddRange(displaySetups.Select(setup => new DisplaySetupViewModel(setup)));
+            if (displaySetups != null)
+            {
+                DisplayService.Instance.DisplaySetups.AddRange(displaySetups.Select(setup => new DisplaySetupViewModel(setup)));
+            }
             #endregion
 
             #region Register Hotkeys

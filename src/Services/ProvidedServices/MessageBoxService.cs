@@ -102,7 +102,7 @@ namespace Portals.Services.ProvidedServices
         /// Invoke plus ShowDialog means this returns only after the dialog closes. CloseAllPortals
         /// and ImportSettings rely on that and read a flag set by yesCommand right after the call.
         /// </summary>
-        public void ShowYesNo(string title, string message, Action yesCommand, Action noCommand)
+        public void ShowYesNo(string title, string message, Action yesCommand, Action noCommand = null)
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {

@@ -35,7 +35,7 @@ namespace Portals.Services.ProvidedServices
         /// Refused creation shows the reason as an error and adds nothing. Passing saveAfter false
         /// lets a caller add many portals and save once.
         /// </summary>
-        public void CreatePortalWindow(Portal portal, bool saveAfter = true)
+        public void CreatePortalWindow(Portal portal, bool saveAfter = true, bool showAtStartup = true)
         {
             string response = CanPortalBeCreatedResponse();
             if(response != null)
@@ -47,7 +47,10 @@ namespace Portals.Services.ProvidedServices
             var pw = new PortalWindow(pwvm);
             pwvm.Initialize(pw);
             Portals.Add(pwvm);
-            pw.Show();
+            if (showAtStartup)
+            {
+                pw.Show();
+            }
             if(saveAfter)
             {
                 SerializerService.Instance.SavePortals(Portals.Select(vm => vm.ThisPortal).ToList());

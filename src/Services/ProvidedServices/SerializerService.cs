@@ -289,9 +289,9 @@ namespace Portals.Services.ProvidedServices
             }
         }
 
-        public void SavePortals(List<Portal> portals)
+        public bool SavePortals(List<Portal> portals)
         {
-            Serialize(portals, SAVE_DIR + PORTALS_FILENAME);
+            return Serialize(portals, SAVE_DIR + PORTALS_FILENAME);
         }
 
         public List<Portal> RetrievePortals()

@@ -18,7 +18,7 @@ namespace Portals.Services.ProvidedServices
 
         public static bool DebugMode = false;
 
-        public ObservableCollection<SettingsProfile> SettingsProfiles { get; set; } = new ObservableCollection<SettingsProfile>();
+        public Utils.ObservableRangeCollection<SettingsProfile> SettingsProfiles { get; set; } = new Utils.ObservableRangeCollection<SettingsProfile>();
 
         public AppSettings AppSettings { get; set; } = new AppSettings();
 

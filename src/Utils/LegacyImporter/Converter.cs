@@ -169,10 +169,8 @@ internal static class Converter
             newSettings.EnableAnimations.Value = globalSettings.EnableAnimations;
             newSettings.ExpandMinimizeAnimationDuration.Value = globalSettings.ExpandMinimizeAnimationDuration;
             newSettings.ExpandMinimizeAnimationEase.Value = globalSettings.ExpandMinimizeAnimationEase;
-            // The header font and size are taken from the content area values, not from any title
-            // bar fields.
-            newSettings.HeaderFont.Value = globalSettings.ContentAreaFont;
-            newSettings.HeaderFontSize.Value = globalSettings.ContentAreaTextSize;
+            newSettings.HeaderFont.Value = globalSettings.TitleBarFont;
+            newSettings.HeaderFontSize.Value = globalSettings.TitleBarTextSize;
             newSettings.HeaderFontStyle.Value = new FontSettings(globalSettings.TitleBarFontFace.Weight,
                                                                  globalSettings.TitleBarFontFace.Style,
                                                                  globalSettings.TitleBarFontFace.Stretch);
