@@ -60,7 +60,7 @@ namespace Portals.ViewModels
         {
             // The callback raises AutoUpdate so the checkbox picks up any change the update check
             // makes to that setting.
-            UpdateService.Instance.CheckForUpdate(true, SettingsService.Instance.AppSettings.AutoUpdate.Value, new DelegateCommand(() => { NotifyPropertyChanged("AutoUpdate"); }));
+            UpdateService.Instance.CheckForUpdate(true, SettingsService.Instance.AppSettings.AutoUpdate.Value, new DelegateCommand(() => { AppSettings.NotifyPropertyChanged("AutoUpdate"); }));
         }
 
         DelegateCommand _openWebsiteCommand;

@@ -16,5 +16,13 @@ namespace Portals.Views
          InitializeComponent();
          DataContext = new SplashScreenViewModel();
       }
+
+      /// <summary>
+      /// Starts the app's initialization, which closes this window when it completes.
+      /// </summary>
+      private void SplashScreen_Loaded(object sender, RoutedEventArgs e)
+      {
+         ((SplashScreenViewModel)DataContext).SplashScreenLoadedCommand.Execute(this);
+      }
    }
 }
