@@ -1,0 +1,61 @@
+using Portals.Utils;
+using System.Collections.Specialized;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace Portals.Tests
+{
+    public class UtilsTests
+    {
+        [Fact]
+        public void BoundedCacheDropsTheLeastRecentlyUsedEntry()
+        {
+            var cache = new BoundedCache<string, int>(2);
+            cache.Add(".txt", 1);
+            cache.Add(".pdf", 2);
+            Assert.True(cache.TryGetValue(".txt", out _));
+
+            cache.Add(".png", 3);
+
+            Assert.False(cache.TryGetValue(".pdf", out _));
+            Assert.True(cache.TryGetValue(".txt", out var txt));
+            Assert.Equal(1, txt);
+            Assert.True(cache.TryGetValue(".png", out _));
+        }
+
+        [Fact]
+        public void MonitorCallsBackOnceForABurstOfChanges()
+        {
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            int calls = 0;
+            using var monitor = new Utils.Monitor(folder, () => Interlocked.Increment(ref calls));
+
+            for (int i = 0; i < 5; i++)
+            {
+                File.WriteAllText(Path.Combine(folder, $"file{i}.txt"), "x");
+            }
+
+            SpinWait.SpinUntil(() => Volatile.Read(ref calls) > 0, 10000);
+            Thread.Sleep(2000);
+            Assert.Equal(1, Volatile.Read(ref calls));
+        }
+
+        [Fact]
+        public void AddRangeRaisesOneReset()
+        {
+            var collection = new ObservableRangeCollection<int> { 1 };
+            int events = 0;
+            collection.CollectionChanged += (s, e) =>
+            {
+                events++;
+                Assert.Equal(NotifyCollectionChangedAction.Reset, e.Action);
+            };
+
+            collection.AddRange(new[] { 2, 3, 4 });
+
+            Assert.Equal(1, events);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, collection);
+        }
+    }
+}
