@@ -180,6 +180,7 @@ namespace Portals.ViewModels
                 // make bindings re-read it.
                 OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(SelectedDisplaySetup)));                
                 OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs(nameof(DisplaySetups)));
+                setup.NotifyPropertyChanged(nameof(DisplaySetupViewModel.IsActive), nameof(DisplaySetupViewModel.LayoutSetupMatchesThisSetup));
                 // persist across sessions
                 SerializerService.Instance.SaveDisplaySetups(DisplayService.Instance.DisplaySetups.Select(vm => vm.ThisDisplaySetup).ToList());
                 MessageBoxService.Instance.ShowMessage(Resources.Success, Resources.DisplaySetupUpdatedSuccessfully);

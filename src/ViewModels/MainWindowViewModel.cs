@@ -271,8 +271,8 @@ namespace Portals.ViewModels
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Filter = "Images|*.png;*.jpg;*.jpeg;*.bmp";
-            openFileDialog.ShowDialog();
-            PtlSettings.HeaderBackgroundImagePath = openFileDialog.FileName;
+            if (openFileDialog.ShowDialog() == true)
+                PtlSettings.HeaderBackgroundImagePath = openFileDialog.FileName;
         }
 
         DelegateCommand _selectContentBackgroundImageCommand;
@@ -283,8 +283,8 @@ namespace Portals.ViewModels
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.Filter = "Images|*.png;*.jpg;*.jpeg;*.bmp";
-            openFileDialog.ShowDialog();
-            PtlSettings.ContentBackgroundImagePath = openFileDialog.FileName;
+            if (openFileDialog.ShowDialog() == true)
+                PtlSettings.ContentBackgroundImagePath = openFileDialog.FileName;
         }
         #endregion
 

@@ -260,16 +260,11 @@ namespace Portals.ViewModels
             }
         }
 
-        private DelegateCommand _selectColumnsCommand;
-        public DelegateCommand SelectColumnsCommand => _selectColumnsCommand ??= new DelegateCommand(ExecuteSelectColumnsCommand);
-
-        void ExecuteSelectColumnsCommand()
-        {
-            // The column picker binds to PtlSettings, so its choices apply to this portal.
-            SelectColumnsWindow selectColumnsWindow = new SelectColumnsWindow();
-            selectColumnsWindow.DataContext = this;
-            selectColumnsWindow.ShowDialog();
-        }
+        /// <summary>
+        /// The column settings have no override, so they are picked for all portals, as from the
+        /// main window.
+        /// </summary>
+        public DelegateCommand SelectColumnsCommand => AppManagerService.Instance.MainWindowViewModel.SelectColumnsCommand;
 
         #endregion
 

@@ -14,6 +14,8 @@ namespace Portals.Views
             DataContext = pwvm;
             InitializeComponent();
             Title = Properties.Resources.CustomizePortal + " - " + pwvm.PortalName;
+            // Settings copied in another portal's window enable Paste here.
+            Activated += (s, e) => pwvm.PtlSettings.NotifyPropertyChanged(nameof(PortalWindowSettingsViewModel.ClipboardPopulated));
         }
 
         private void CloseButton_Click(object sender, RoutedEventArgs e)

@@ -117,7 +117,10 @@ namespace Portals.Views
 
       private PortalWindowViewModel ViewModel => (PortalWindowViewModel)DataContext;
 
-      private static PortalItemViewModel Item(object sender) => (PortalItemViewModel)((FrameworkElement)sender).DataContext;
+      /// <summary>
+      /// Null for a container whose item has gone (WPF's disconnected item after a reload).
+      /// </summary>
+      private static PortalItemViewModel Item(object sender) => ((FrameworkElement)sender).DataContext as PortalItemViewModel;
 
       private void Header_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
       {
@@ -164,19 +167,19 @@ namespace Portals.Views
 
       private void Item_MouseEnter(object sender, MouseEventArgs e)
       {
-         Item(sender).ItemMouseEnterCommand.Execute();
+         Item(sender)?.ItemMouseEnterCommand.Execute();
       }
 
       private void Item_MouseLeave(object sender, MouseEventArgs e)
       {
-         Item(sender).ItemMouseLeaveCommand.Execute();
+         Item(sender)?.ItemMouseLeaveCommand.Execute();
       }
 
       private void Item_MouseDoubleClick(object sender, MouseButtonEventArgs e)
       {
-         if (e.ChangedButton == MouseButton.Left && !Item(sender).RenameActive)
+         if (e.ChangedButton == MouseButton.Left && Item(sender)?.RenameActive == false)
          {
-            Item(sender).ItemDoubleClickCommand.Execute();
+            Item(sender)?.ItemDoubleClickCommand.Execute();
          }
       }
 
@@ -196,7 +199,7 @@ namespace Portals.Views
 
       private void Item_PreviewMouseMove(object sender, MouseEventArgs e)
       {
-         if (_pressedItem != sender || e.LeftButton != MouseButtonState.Pressed || !ViewModel.PtlSettings.DragDropEnabled || Item(sender).RenameActive)
+         if (_pressedItem != sender || e.LeftButton != MouseButtonState.Pressed || !ViewModel.PtlSettings.DragDropEnabled || Item(sender)?.RenameActive != false)
          {
             return;
          }
@@ -229,29 +232,29 @@ namespace Portals.Views
          // Ctrl or Shift clicks only select.
          if (Keyboard.Modifiers == ModifierKeys.None)
          {
-            Item(sender).ItemSingleClickCommand.Execute();
+            Item(sender)?.ItemSingleClickCommand.Execute();
          }
       }
 
       private void Item_PreviewMouseRightButtonUp(object sender, MouseButtonEventArgs e)
       {
          // A rename box keeps its own context menu.
-         if (Item(sender).RenameActive)
+         if (Item(sender)?.RenameActive == true)
          {
             return;
          }
          e.Handled = true;
-         Item(sender).ItemPreviewMouseRightButtonUp.Execute();
+         Item(sender)?.ItemPreviewMouseRightButtonUp.Execute();
       }
 
       private void Item_DragEnter(object sender, DragEventArgs e)
       {
-         Item(sender).ItemDragEnterCommand.Execute();
+         Item(sender)?.ItemDragEnterCommand.Execute();
       }
 
       private void Item_DragLeave(object sender, DragEventArgs e)
       {
-         Item(sender).ItemDragLeaveCommand.Execute();
+         Item(sender)?.ItemDragLeaveCommand.Execute();
       }
 
       private void Items_DragOver(object sender, DragEventArgs e)
@@ -297,12 +300,12 @@ namespace Portals.Views
       {
          if (e.Key == Key.Escape)
          {
-            Item(sender).RenameActive = false;
+            Item(sender)?.RenameActive = false;
             e.Handled = true;
          }
          else
          {
-            Item(sender).TextBoxKeyDownCommand.Execute(e);
+            Item(sender)?.TextBoxKeyDownCommand.Execute(e);
          }
       }
 
@@ -322,7 +325,7 @@ namespace Portals.Views
 
       private void RenameBox_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
       {
-         Item(sender).RenameActive = false;
+         Item(sender)?.RenameActive = false;
       }
 
       /// <summary>

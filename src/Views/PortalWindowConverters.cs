@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
@@ -15,6 +16,10 @@ namespace Portals.Views
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
+            if (values.Any(value => value == DependencyProperty.UnsetValue))
+            {
+                return DependencyProperty.UnsetValue;
+            }
             return new Thickness((double)values[0], (double)values[1], (double)values[2], (double)values[3]);
         }
 
@@ -77,6 +82,10 @@ namespace Portals.Views
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
+            if (values.Any(value => value == DependencyProperty.UnsetValue))
+            {
+                return DependencyProperty.UnsetValue;
+            }
             double radius = Math.Max(0, (double)values[2] - (double)values[3]);
             return new RectangleGeometry(new Rect(0, 0, (double)values[0], (double)values[1]), radius, radius);
         }
