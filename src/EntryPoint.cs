@@ -517,7 +517,7 @@ namespace Portals
                         var profiles = SettingsService.Instance.SettingsProfiles.Where(p => string.Equals(p.Name, options.Name, StringComparison.InvariantCulture)).ToList();
                         if (profiles.Count == 1)
                         {
-                            SettingsService.Instance.ApplySettingsProfile(profiles.First(), false);
+                            Application.Current.Dispatcher.Invoke(() => SettingsService.Instance.ApplySettingsProfile(profiles.First(), false));
                         }
                         else
                         {

@@ -111,15 +111,15 @@ namespace Portals.Utils {
 
     protected virtual void Dispose(bool disposing) {
       if (disposing) {
-        if (this.rwlock != null) {
-          this.rwlock.Dispose();
-          this.rwlock = null;
-        }
-
         if (this.watcher != null) {
           this.watcher.EnableRaisingEvents = false;
           this.watcher.Dispose();
           this.watcher = null;
+        }
+
+        if (this.rwlock != null) {
+          this.rwlock.Dispose();
+          this.rwlock = null;
         }
       }
     }

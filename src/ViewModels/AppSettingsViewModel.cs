@@ -67,11 +67,12 @@ namespace Portals.ViewModels
                 // step throws.
                 var key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
                 var appName = Assembly.GetEntryAssembly();
-                Static.Log.Debug($"Setting {key.Name} to: {appName.GetName().Name} -> {appName.Location}");
-                // The value name is the entry assembly name and the data is its current location,
-                // so moving the executable leaves a stale path until this setter runs again.
+                Static.Log.Debug($"Setting {key.Name} to: {appName.GetName().Name} -> {Environment.ProcessPath}");
+                // The value name is the entry assembly name and the data is the executable's path
+                // (the assembly's own location is a .dll), so moving the executable leaves a stale
+                // path until this setter runs again.
                 if (value)
-                    key.SetValue(appName.GetName().Name, appName.Location);
+                    key.SetValue(appName.GetName().Name, Environment.ProcessPath);
                 else
                     key.DeleteValue(appName.GetName().Name, false);
             }

@@ -26,7 +26,7 @@ namespace Portals.ViewModels
         {
             // Uses the same effective (portal or application-wide) settings and the same
             // case-insensitive link test as getName, so the rule matches the name being edited.
-            string fileExtension = Path.GetExtension(ThisItem.FullPath).Trim();
+            string fileExtension = ThisItem.IsDirectory ? "" : Path.GetExtension(ThisItem.FullPath).Trim();
             if (Parent.Parent.PtlSettings.ShowFileExtensions)
             {
                 if (fileExtension.ToLower().Equals(".lnk") || fileExtension.ToLower().Equals(".url"))

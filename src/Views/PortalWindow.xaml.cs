@@ -33,6 +33,9 @@ namespace Portals.Views
          // DragMove throws unless the left mouse button is down.
          pwvm.DragMoveWindow += DragMove;
          pwvm.Close += Close;
+         // A portal closes only through ClosePortal (which removes it from the list first), so a
+         // window closed any other way (Alt+F4) is not left behind in PortalService.Portals.
+         Closing += (s, e) => e.Cancel = PortalService.Instance.Portals.Contains(pwvm);
       }
       protected override void OnSourceInitialized(System.EventArgs e)
       {

@@ -26,6 +26,8 @@ namespace Portals.Services.ProvidedServices
         /// </summary>
         public DisplaySetup CurrentDisplaySetup => GetCurrentSetupAsDisplaySetup();
 
+        private DisplaySetup _lastHandledSetup;
+
         private DisplayService()
         {
         }
@@ -65,6 +67,12 @@ namespace Portals.Services.ProvidedServices
                 }
 
                 var current = GetCurrentSetupAsDisplaySetup();
+                // Windows reports one change several times: each arrangement is handled once.
+                if (current.Equals(_lastHandledSetup))
+                {
+                    return;
+                }
+                _lastHandledSetup = current;
                 var match = DisplaySetups.FirstOrDefault(vm => vm.ThisDisplaySetup.Equals(current));
                 if (match == null)
                 {

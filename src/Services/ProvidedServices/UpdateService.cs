@@ -4,6 +4,7 @@ using Portals.ViewModels;
 using Portals.Views;
 using Prism.Commands;
 using System;
+using System.Threading.Tasks;
 using System.Windows;
 
 namespace Portals.Services.ProvidedServices
@@ -94,35 +95,41 @@ namespace Portals.Services.ProvidedServices
                     Log.Error("Failed to download the change notes: " + e.Message);
                 }
                 updateWindow.SetAutoUpdateChangeCommand(autoUpdateChanged);
+                // "Remind me later" and the auto-update choice change the app settings: saved when the
+                // window closes.
+                updateWindow.Closed += (s, e) => PortalSaveService.Instance.ScheduleAppSettingsSave();
                 updateWindow.Show();
             });
         }
 
         /// <summary>
         /// Downloads and starts the installer, then shuts the program down so the installer can
-        /// replace it.
+        /// replace it. The download runs off the calling (often the UI) thread.
         /// </summary>
         public void DownloadUpdate(UpdateInfoEventArgs args)
         {
-            try
+            Task.Run(() =>
             {
-                Log.Info($"Downloading update {args.CurrentVersion} from {args.DownloadURL}");
-                if (AutoUpdater.DownloadUpdate(args))
+                try
                 {
-                    Log.Info("Installer started, shutting down...");
-                    Application.Current.Dispatcher.Invoke(() => Application.Current.Shutdown());
+                    Log.Info($"Downloading update {args.CurrentVersion} from {args.DownloadURL}");
+                    if (AutoUpdater.DownloadUpdate(args))
+                    {
+                        Log.Info("Installer started, shutting down...");
+                        Application.Current.Dispatcher.Invoke(() => Application.Current.Shutdown());
+                    }
+                    else
+                    {
+                        Log.Error("The update installer was not started.");
+                        MessageBoxService.Instance.ShowError(Properties.Resources.Failed, "The update could not be downloaded or started.");
+                    }
                 }
-                else
+                catch (Exception e)
                 {
-                    Log.Error("The update installer was not started.");
-                    MessageBoxService.Instance.ShowError(Properties.Resources.Failed, "The update could not be downloaded or started.");
+                    Log.Error("Failed to download the update: " + e.Message + "\n\n" + e.StackTrace);
+                    MessageBoxService.Instance.ShowError(Properties.Resources.Failed, "The update could not be downloaded or started.\n\n" + e.Message);
                 }
-            }
-            catch (Exception e)
-            {
-                Log.Error("Failed to download the update: " + e.Message + "\n\n" + e.StackTrace);
-                MessageBoxService.Instance.ShowError(Properties.Resources.Failed, "The update could not be downloaded or started.\n\n" + e.Message);
-            }
+            });
         }
 
         private void ReportFailure(Exception e)
