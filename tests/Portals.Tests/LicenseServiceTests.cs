@@ -1,27 +1,22 @@
 using Portals.Services.ProvidedServices;
 using Portals.Stubs;
+using System.IO;
 using System.Net;
-using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
 namespace Portals.Tests
 {
+    /// <summary>
+    /// One class, so the tests that point the shared LicenseService at a server run one at a time.
+    /// </summary>
     public class LicenseServiceTests
     {
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         [Fact]
         public async Task CheckLicenseAgainstTheStandInServerIsInvalid()
         {
-            using var server = LicenseServerStandIn.Start(FreePort());
+            using var server = LicenseServerStandIn.Start(TestNetwork.FreePort());
             LicenseService.Instance.ServerURL = server.Url;
 
             Assert.Equal(LicenseCheckResponse.LICENSE_INVALID, await LicenseService.Instance.CheckLicense("ABC-123", false));
@@ -30,9 +25,30 @@ namespace Portals.Tests
         [Fact]
         public async Task CheckLicenseWithNoServerListeningGivesNoResponse()
         {
-            LicenseService.Instance.ServerURL = $"http://127.0.0.1:{FreePort()}/";
+            LicenseService.Instance.ServerURL = $"http://127.0.0.1:{TestNetwork.FreePort()}/";
 
             Assert.Equal(LicenseCheckResponse.NO_RESPONSE, await LicenseService.Instance.CheckLicense("ABC-123", false));
+        }
+
+        [Fact]
+        public async Task AnUnreadableAnswerGivesNoResponseAndTheKeyIsSentAsAForm()
+        {
+            string url = $"http://127.0.0.1:{TestNetwork.FreePort()}/";
+            using var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            LicenseService.Instance.ServerURL = url;
+
+            var check = LicenseService.Instance.CheckLicense("ABC-123", false);
+            var context = await listener.GetContextAsync();
+            string form = new StreamReader(context.Request.InputStream).ReadToEnd();
+            byte[] page = Encoding.UTF8.GetBytes("<html>Service Unavailable</html>");
+            context.Response.OutputStream.Write(page, 0, page.Length);
+            context.Response.Close();
+
+            Assert.Equal(LicenseCheckResponse.NO_RESPONSE, await check);
+            Assert.Contains("license_key=ABC-123", form);
+            Assert.Contains("increment_uses_count=false", form);
         }
     }
 }

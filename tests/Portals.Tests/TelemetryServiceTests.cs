@@ -2,7 +2,6 @@ using Portals.Services.ProvidedServices;
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -13,10 +12,7 @@ namespace Portals.Tests
         [Fact]
         public async Task SendsNothingWhenDisabledAndOneEventWhenEnabled()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = TestNetwork.FreePort();
             using var listener = new HttpListener();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();

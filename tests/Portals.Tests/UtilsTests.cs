@@ -42,7 +42,7 @@ namespace Portals.Tests
         }
 
         [Fact]
-        public void AddRangeRaisesOneReset()
+        public void AddRangeAndReplaceRangeRaiseOneResetEach()
         {
             var collection = new ObservableRangeCollection<int> { 1 };
             int events = 0;
@@ -56,6 +56,11 @@ namespace Portals.Tests
 
             Assert.Equal(1, events);
             Assert.Equal(new[] { 1, 2, 3, 4 }, collection);
+
+            collection.ReplaceRange(new[] { 5, 6 });
+
+            Assert.Equal(2, events);
+            Assert.Equal(new[] { 5, 6 }, collection);
         }
     }
 }
