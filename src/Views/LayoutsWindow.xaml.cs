@@ -1,6 +1,4 @@
 using Portals.ViewModels;
-using System;
-using System.ComponentModel;
 using System.Windows;
 
 namespace Portals.Views
@@ -13,17 +11,13 @@ namespace Portals.Views
     {
         private readonly LayoutsWindowViewModel viewModel;
 
-        /// <summary>
-        /// Set once CloseCommand has been asked to close the window, so the Closing that its own
-        /// Close call raises lets the window close.
-        /// </summary>
-        private bool closeCommandRan;
 
         public LayoutsWindow(LayoutsWindowViewModel vm)
         {
             InitializeComponent();
             viewModel = vm;
             DataContext = vm;
+            CloseThroughCommand.Attach(this, vm.CloseCommand);
         }
 
         /// <summary>
@@ -41,23 +35,7 @@ namespace Portals.Views
 
         private void CloseButton_Click(object sender, RoutedEventArgs e)
         {
-            closeCommandRan = true;
-            viewModel.CloseCommand.Execute(this);
-        }
-
-        /// <summary>
-        /// The window's own close box also goes through CloseCommand. Close may not be called while
-        /// Closing runs, so this close is cancelled and the command runs right after it.
-        /// </summary>
-        private void Window_Closing(object sender, CancelEventArgs e)
-        {
-            if (closeCommandRan)
-            {
-                return;
-            }
-            closeCommandRan = true;
-            e.Cancel = true;
-            Dispatcher.BeginInvoke(new Action(() => viewModel.CloseCommand.Execute(this)));
+            Close();
         }
     }
 }
