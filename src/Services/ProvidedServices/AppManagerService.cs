@@ -233,17 +233,25 @@ namespace Portals.Services.ProvidedServices
             }
             Log.Info("Starting License Check...");
             #region License Check
+            // A licence carried over from an old-format globalsettings.ptl is handled like a saved one.
+            if (license == null && !String.IsNullOrWhiteSpace(SettingsService.Instance.License.LicenseKey))
+            {
+                license = SettingsService.Instance.License;
+            }
             if (license != null)
             {
                 SettingsService.Instance.License = license;
                 // The retrieved license is written straight back before it is checked.
                 SerializerService.Instance.SaveLicense(license);
+            }
 
-                if (mw.DataContext is MainWindowViewModel mwvm)
-                {
-                    mwvm.NotifyAll();
-                }
+            // The pages were bound before the files were read, so they are refreshed with the
+            // loaded settings and licence.
+            MainWindowViewModel.NotifyAll();
 
+            // A saved licence without a key (deleted) is simply not licensed and is not checked.
+            if (!String.IsNullOrWhiteSpace(license?.LicenseKey))
+            {
                 // This is not awaited, so start-up carries on. The continuation runs off the UI
                 // thread, which is why the license is cleared through the Dispatcher.
                 var licenseCheckTask = LicenseService.Instance.CheckLicense(SettingsService.Instance.License.LicenseKey, false).ContinueWith(task =>
@@ -256,6 +264,7 @@ namespace Portals.Services.ProvidedServices
                         {
                             SettingsService.Instance.License.LicenseKey = String.Empty;
                             SettingsService.Instance.License.IsLicensed = false;
+                            MainWindowViewModel.NotifyAll();
                             MessageBoxService.Instance.ShowError(Portals.Properties.Resources.InvalidLicenseKey, Portals.Properties.Resources.InvalidLicenseKeyMessage);
                         });
                     }
