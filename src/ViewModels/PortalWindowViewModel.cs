@@ -18,6 +18,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shell;
+using WindowsAPICodePack.Dialogs;
 
 namespace Portals.ViewModels
 {
@@ -324,6 +325,59 @@ namespace Portals.ViewModels
 
         private DelegateCommand _closePortalCommand;
         public DelegateCommand ClosePortalCommand => _closePortalCommand ??= new DelegateCommand(() => ClosePortal(true, false));
+
+        private DelegateCommand _addTabCommand;
+        public DelegateCommand AddTabCommand => _addTabCommand ??= new DelegateCommand(ExecuteAddTabCommand);
+
+        void ExecuteAddTabCommand()
+        {
+            string folder;
+            using (var dialog = new CommonOpenFileDialog())
+            {
+                dialog.IsFolderPicker = true;
+                dialog.DefaultDirectory = SettingsService.Instance.AppSettings.DefaultFolderPickerFolder.Value;
+                dialog.InitialDirectory = SettingsService.Instance.AppSettings.DefaultFolderPickerFolder.Value;
+                // Any result other than Ok, including cancel, adds nothing.
+                if (dialog.ShowDialog(ThisWindow) != CommonFileDialogResult.Ok || string.IsNullOrWhiteSpace(dialog.FileName))
+                {
+                    return;
+                }
+                folder = dialog.FileName;
+            }
+            if (Tabs.Any(tab => string.Equals(tab.ThisTab.Path.Value, folder, StringComparison.OrdinalIgnoreCase)))
+            {
+                MessageBoxService.Instance.ShowError(Properties.Resources.AddTab, Properties.Resources.TabAlreadyExistsMessage);
+                return;
+            }
+            var portalTab = new PortalTab(folder);
+            ThisPortal.Tabs.Value.Add(portalTab);
+            var tabViewModel = new PortalTabViewModel(portalTab, this);
+            Tabs.Add(tabViewModel);
+            // The portal has loaded already, so TabLoaded leaves the window where and as it is.
+            tabViewModel.Load();
+            tabViewModel.Watch();
+            SelectedTab = tabViewModel;
+            SaveLater();
+        }
+
+        private DelegateCommand _closeTabCommand;
+        public DelegateCommand CloseTabCommand => _closeTabCommand ??= new DelegateCommand(ExecuteCloseTabCommand);
+
+        void ExecuteCloseTabCommand()
+        {
+            if (Tabs.Count <= 1)
+            {
+                MessageBoxService.Instance.ShowError(Properties.Resources.CloseTab, Properties.Resources.LastRemainingTabCannotBeClosed);
+                return;
+            }
+            PortalTabViewModel tab = SelectedTab;
+            int index = Tabs.IndexOf(tab);
+            tab.StopWatching();
+            Tabs.Remove(tab);
+            ThisPortal.Tabs.Value.Remove(tab.ThisTab);
+            SelectedTab = Tabs[Math.Min(index, Tabs.Count - 1)];
+            SaveLater();
+        }
 
         #endregion
 
