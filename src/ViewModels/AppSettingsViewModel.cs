@@ -87,6 +87,11 @@ namespace Portals.ViewModels
             get => SettingsService.Instance.AppSettings.PromptBeforeClosingPortal.Value;
             set => UpdateSetting(SettingsService.Instance.AppSettings.PromptBeforeClosingPortal, value, nameof(PromptBeforeClosingPortal));
         }
+        public bool ShiftDeleteToSkipRecycleBin
+        {
+            get => SettingsService.Instance.AppSettings.ShiftDeleteToSkipRecycleBin.Value;
+            set => UpdateSetting(SettingsService.Instance.AppSettings.ShiftDeleteToSkipRecycleBin, value, nameof(ShiftDeleteToSkipRecycleBin));
+        }
         public string DefaultFolderPickerFolder
         {
             get => SettingsService.Instance.AppSettings.DefaultFolderPickerFolder.Value;

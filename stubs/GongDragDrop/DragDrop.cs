@@ -5,11 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using System.Windows.Markup;
 using GongSolutions.Wpf.DragDrop.Utilities;
-
-[assembly: XmlnsDefinition("urn:gong-wpf-dragdrop", "GongSolutions.Wpf.DragDrop")]
-[assembly: XmlnsPrefix("urn:gong-wpf-dragdrop", "dd")]
 
 namespace GongSolutions.Wpf.DragDrop
 {

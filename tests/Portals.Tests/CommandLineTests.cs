@@ -16,7 +16,7 @@ namespace Portals.Tests
         }
 
         [Fact]
-        public void NewPortalWithPathAndCreateFlagTakesDefaultGeometry()
+        public void ActionsByNumberWithTheirOptionsAndDefaults()
         {
             var options = Parse("-a", "1", "-p", "/tmp/some folder", "-c");
 
@@ -24,19 +24,11 @@ namespace Portals.Tests
             Assert.Equal("/tmp/some folder", options.Path);
             Assert.True(options.CreateFolderIfNotExist);
             Assert.Equal((10, 10, 500, 300), (options.X, options.Y, options.Width, options.Height));
-        }
 
-        [Fact]
-        public void ActionsByNumberAndNoAction()
-        {
             var layout = Parse("-a", "2", "-n", "Work");
             Assert.Equal(CommandLineAction.APPLY_LAYOUT, layout.Action);
             Assert.Equal("Work", layout.Name);
-
-            var profile = Parse("-a", "3", "-n", "Dark");
-            Assert.Equal(CommandLineAction.APPLY_SETTINGS_PROFILE, profile.Action);
-            Assert.Equal("Dark", profile.Name);
-
+            Assert.Equal(CommandLineAction.APPLY_SETTINGS_PROFILE, Parse("-a", "3", "-n", "Dark").Action);
             Assert.Equal(CommandLineAction.NONE, Parse("-n", "Work").Action);
         }
 

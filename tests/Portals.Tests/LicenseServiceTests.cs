@@ -31,7 +31,7 @@ namespace Portals.Tests
         }
 
         [Fact]
-        public async Task AnUnreadableAnswerGivesNoResponseAndTheKeyIsSentAsAForm()
+        public async Task TheAnswersSuccessFieldDecidesAndTheKeyIsSentAsAForm()
         {
             string url = $"http://127.0.0.1:{TestNetwork.FreePort()}/";
             using var listener = new HttpListener();
@@ -39,16 +39,24 @@ namespace Portals.Tests
             listener.Start();
             LicenseService.Instance.ServerURL = url;
 
-            var check = LicenseService.Instance.CheckLicense("ABC-123", false);
-            var context = await listener.GetContextAsync();
-            string form = new StreamReader(context.Request.InputStream).ReadToEnd();
-            byte[] page = Encoding.UTF8.GetBytes("<html>Service Unavailable</html>");
-            context.Response.OutputStream.Write(page, 0, page.Length);
-            context.Response.Close();
+            async Task<(LicenseCheckResponse, string)> CheckAnsweredWith(string answer)
+            {
+                var check = LicenseService.Instance.CheckLicense("ABC-123", false);
+                var context = await listener.GetContextAsync();
+                string form = new StreamReader(context.Request.InputStream).ReadToEnd();
+                byte[] body = Encoding.UTF8.GetBytes(answer);
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+                return (await check, form);
+            }
 
-            Assert.Equal(LicenseCheckResponse.NO_RESPONSE, await check);
+            var (withoutSuccess, form) = await CheckAnsweredWith("{\"error\":\"busy\"}");
+            Assert.Equal(LicenseCheckResponse.NO_RESPONSE, withoutSuccess);
             Assert.Contains("license_key=ABC-123", form);
             Assert.Contains("increment_uses_count=false", form);
+
+            var (accepted, _) = await CheckAnsweredWith("{\"success\":true}");
+            Assert.Equal(LicenseCheckResponse.LICENSE_VALID, accepted);
         }
     }
 }

@@ -10,8 +10,7 @@ using System.Windows.Input;
 namespace Portals.Services.ProvidedServices
 {
     /// <summary>
-    /// File operations on portal items. RenameItem and the fields use no WPF types (tests call
-    /// RenameItem directly).
+    /// File operations on portal items. RenameItem and the fields use no WPF types.
     /// </summary>
     public sealed class FileIOService
     {

@@ -18,7 +18,7 @@ namespace Portals.Services.ProvidedServices
     }
 
     /// <summary>
-    /// Checks licence keys with the licence server. Uses no WPF types (tests call it directly).
+    /// Checks licence keys with the licence server. Uses no WPF types.
     /// </summary>
     public sealed class LicenseService
     {

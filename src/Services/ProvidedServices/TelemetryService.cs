@@ -11,8 +11,7 @@ using System.Threading.Tasks;
 namespace Portals.Services.ProvidedServices
 {
     /// <summary>
-    /// Sends the anonymous launch event to the analytics service. Uses no WPF types (tests call it
-    /// directly).
+    /// Sends the anonymous launch event to the analytics service. Uses no WPF types.
     /// </summary>
     public sealed class TelemetryService
     {

@@ -17,13 +17,7 @@ public static partial class User32 {
     public enum WindowsMessage : uint {
         WM_WINDOWPOSCHANGING = 0x0046,
         WM_COPYDATA = 0x004A,
-        WM_KEYDOWN = 0x0100,
-        WM_KEYUP = 0x0101,
-        WM_SYSKEYDOWN = 0x0104,
-        WM_SYSKEYUP = 0x0105,
-        WM_MOUSEMOVE = 0x0200,
         WM_LBUTTONDOWN = 0x0201,
-        WM_LBUTTONUP = 0x0202,
         LVM_GETSELECTEDCOUNT = 0x1000 + 50,
     }
 
