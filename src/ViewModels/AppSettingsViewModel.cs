@@ -65,7 +65,7 @@ namespace Portals.ViewModels
                 // The per-user Run key is what makes Windows start the program at logon. The
                 // setting is saved first, so the stored preference changes even if this registry
                 // step throws.
-                var key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
+                using var key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
                 var appName = Assembly.GetEntryAssembly();
                 Static.Log.Debug($"Setting {key.Name} to: {appName.GetName().Name} -> {Environment.ProcessPath}");
                 // The value name is the entry assembly name and the data is the executable's path
@@ -153,12 +153,12 @@ namespace Portals.ViewModels
             get => SettingsService.Instance.AppSettings.PeekKeyboardShortcut.Value;
             // The text property is listed as an extra name to notify, because its value is derived
             // from this list.
-            set => UpdateSetting(SettingsService.Instance.AppSettings.PeekKeyboardShortcut, value, nameof(PeekKeyboardShortcut), new string[] { PeekKeyboardShortCutText });
+            set => UpdateSetting(SettingsService.Instance.AppSettings.PeekKeyboardShortcut, value, nameof(PeekKeyboardShortcut), new string[] { nameof(PeekKeyboardShortCutText) });
         }
         public List<int> ShowHideAllKeyboardShortcut
         {
             get => SettingsService.Instance.AppSettings.ShowHideAllKeyboardShortcut.Value;
-            set => UpdateSetting(SettingsService.Instance.AppSettings.ShowHideAllKeyboardShortcut, value, nameof(ShowHideAllKeyboardShortcut), new string[] { ShowHideAllKeyboardShortcutText });
+            set => UpdateSetting(SettingsService.Instance.AppSettings.ShowHideAllKeyboardShortcut, value, nameof(ShowHideAllKeyboardShortcut), new string[] { nameof(ShowHideAllKeyboardShortcutText) });
         }
         public bool CacheIconsPerFileExtension
         {
@@ -291,6 +291,8 @@ namespace Portals.ViewModels
             catch (Exception e)
             {
                 Static.Log.Error($"Failed to save language change.\n\n{e.Message}\n\n{e.StackTrace}");
+                LocaleSaveEnabled = true;
+                MessageBoxService.Instance.ShowError(Properties.Resources.Error, e.Message);
             }
         }
         private void ExecuteExportSettingsCommand()

@@ -50,7 +50,7 @@ namespace Portals.ViewModels
 
             // Key presses without Control or Shift are ignored, so the last text and key codes
             // stay as they were.
-            if (System.Windows.Input.Keyboard.Modifiers == ModifierKeys.None)
+            if ((System.Windows.Input.Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == ModifierKeys.None)
             {
                 return;
             }

@@ -62,7 +62,7 @@ namespace Portals.ViewModels
         /// <summary>
         /// Default icon, kept until the caller sets Icon.
         /// </summary>
-        private string _icon = "&#xe88e;";
+        private string _icon = "\xE88E";
         public string Icon { get => _icon; set => SetProperty(ref _icon, value); }
 
         private SolidColorBrush _iconColor = new SolidColorBrush(Colors.CornflowerBlue);

@@ -65,11 +65,18 @@ public class UpdateWindowViewModel : Bindable
             // changes.
             SetProperty(ref _updateData, value);
             NotifyPropertyChanged(nameof(CurrentVersion), nameof(InstalledVersion));
-            // The notes are fetched synchronously on the setter's thread; a download failure
-            // throws out of the setter and the placeholder notes stay.
-            using (WebClient client = new WebClient())
+            // The notes are fetched synchronously on the setter's thread; on a download failure
+            // the placeholder notes stay.
+            try
             {
-                ChangeNotes = client.DownloadString(value.ChangelogURL);
+                using (WebClient client = new WebClient())
+                {
+                    ChangeNotes = client.DownloadString(value.ChangelogURL);
+                }
+            }
+            catch (Exception e)
+            {
+                Log.Error("Failed to download the change notes: " + e.Message);
             }
         }
     }

@@ -84,16 +84,7 @@ namespace Portals.Services.ProvidedServices
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var updateWindow = new UpdateWindow(new UpdateWindowViewModel());
-                try
-                {
-                    updateWindow.SetUpdateData(args);
-                }
-                catch (Exception e)
-                {
-                    // The update data is set before the change notes are downloaded, so the window
-                    // still works and shows its placeholder notes.
-                    Log.Error("Failed to download the change notes: " + e.Message);
-                }
+                updateWindow.SetUpdateData(args);
                 updateWindow.SetAutoUpdateChangeCommand(autoUpdateChanged);
                 // "Remind me later" and the auto-update choice change the app settings: saved when the
                 // window closes.
