@@ -30,6 +30,22 @@ namespace Portals
         public static string Args = null;
         public static string localeFilePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Portals\locale.ptl";
         private static bool crashNotified = false;
+        // Kept in fields so that LogUnhandledException can unsubscribe the same delegates.
+        private static readonly UnhandledExceptionEventHandler appDomainExceptionHandler = (s, e) => LogUnhandledException((Exception)e.ExceptionObject, "AppDomain.CurrentDomain.UnhandledException");
+        private static readonly DispatcherUnhandledExceptionEventHandler dispatcherExceptionHandler = (s, e) =>
+        {
+            LogUnhandledException(e.Exception, "Application.Current.DispatcherUnhandledException");
+            // Marking the exception handled keeps WPF from ending the process at once, so
+            // LogUnhandledException can write the log and shut down in order.
+            e.Handled = true;
+        };
+        private static readonly EventHandler<UnobservedTaskExceptionEventArgs> taskExceptionHandler = (s, e) =>
+        {
+            LogUnhandledException(e.Exception, "TaskScheduler.UnobservedTaskException");
+            // SetObserved stops the unobserved task exception from being treated as fatal for
+            // the process.
+            e.SetObserved();
+        };
         private static string argsFileLocation = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Portals\tmp.args";
 
         [STAThread]
@@ -60,19 +76,19 @@ namespace Portals
                     string[] subKeyNames = root.GetSubKeyNames();
                     foreach (string subKeyName in subKeyNames)
                     {
-                        RegistryKey subkey = root.OpenSubKey(subKeyName);
+                        using RegistryKey subkey = root.OpenSubKey(subKeyName);
                         if (subkey != null)
                         {
                             var value = subkey.GetValue("URL Protocol");
                             if (value != null)
                             {
-                                var shell = subkey.OpenSubKey("shell");
+                                using var shell = subkey.OpenSubKey("shell");
                                 if (shell != null)
                                 {
-                                    var open = shell.OpenSubKey("open");
+                                    using var open = shell.OpenSubKey("open");
                                     if (open != null)
                                     {
-                                        var command = open.OpenSubKey("command");
+                                        using var command = open.OpenSubKey("command");
                                         if (command != null)
                                         {
                                             var exePath = command.GetValue("");
@@ -133,7 +149,7 @@ namespace Portals
             {
                 // OpenSubKey returns null if the key is missing; the resulting
                 // NullReferenceException is caught below and only logged.
-                var key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Themes\\Personalize", true);
+                using var key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Themes\\Personalize", true);
                 var value = key.GetValue("AppsUseLightTheme");
                 bool success = int.TryParse(value.ToString(), out var appsUseLightTheme);
                 if (success)
@@ -370,21 +386,9 @@ namespace Portals
         private static void SetupExceptionHandling()
         {
             Log.Info("Setting up exception handling...");
-            AppDomain.CurrentDomain.UnhandledException += (s, e) => LogUnhandledException((Exception)e.ExceptionObject, "AppDomain.CurrentDomain.UnhandledException");
-            _app.DispatcherUnhandledException += (s, e) =>
-            {
-                LogUnhandledException(e.Exception, "Application.Current.DispatcherUnhandledException");
-                // Marking the exception handled keeps WPF from ending the process at once, so
-                // LogUnhandledException can write the log and shut down in order.
-                e.Handled = true;
-            };
-            TaskScheduler.UnobservedTaskException += (s, e) =>
-            {
-                LogUnhandledException(e.Exception, "TaskScheduler.UnobservedTaskException");
-                // SetObserved stops the unobserved task exception from being treated as fatal for
-                // the process.
-                e.SetObserved();
-            };
+            AppDomain.CurrentDomain.UnhandledException += appDomainExceptionHandler;
+            _app.DispatcherUnhandledException += dispatcherExceptionHandler;
+            TaskScheduler.UnobservedTaskException += taskExceptionHandler;
         }
 
         private static void ProcessArgs(string[] args)
@@ -560,6 +564,7 @@ namespace Portals
                 v = Assembly.GetExecutingAssembly().GetName().Version.ToString();
             }
             catch { }
+            bool crashLogWritten = false;
             string s = "Version: " + v + "\n" +
                 "Event Source: " + source + "\n" +
                 "Internet Connected: " + connected + "\n\n" +
@@ -573,23 +578,16 @@ namespace Portals
                 // Append, not overwrite, so multiple exceptions within one minute are all kept in
                 // the same file.
                 File.AppendAllText(crashLogDir + crashLogFileName, s);
+                crashLogWritten = true;
             }
             catch { }
             finally
             {
                 try
                 {
-                    AppDomain.CurrentDomain.UnhandledException -= (s, e) => LogUnhandledException((Exception)e.ExceptionObject, "AppDomain.CurrentDomain.UnhandledException");
-                    _app.DispatcherUnhandledException -= (s, e) =>
-                    {
-                        LogUnhandledException(e.Exception, "Application.Current.DispatcherUnhandledException");
-                        e.Handled = true;
-                    };
-                    TaskScheduler.UnobservedTaskException -= (s, e) =>
-                    {
-                        LogUnhandledException(e.Exception, "TaskScheduler.UnobservedTaskException");
-                        e.SetObserved();
-                    };
+                    AppDomain.CurrentDomain.UnhandledException -= appDomainExceptionHandler;
+                    _app.DispatcherUnhandledException -= dispatcherExceptionHandler;
+                    TaskScheduler.UnobservedTaskException -= taskExceptionHandler;
                 }
                 catch { }
 
@@ -600,19 +598,20 @@ namespace Portals
                     if (!crashNotified)
                     {
                         crashNotified = true;
+                        string crashLogText = (crashLogWritten ? "A crashlog has been created at:\n" : "A crashlog could not be written to:\n") + crashLogDir + crashLogFileName;
                         try
                         {
                             // If the toast cannot be shown, the message box below is used instead,
                             // so the user always sees where the crash log is.
                             new ToastContentBuilder()
                             .AddText("Portals ran into an unexpected error and crashed.")
-                            .AddText("A crashlog has been created at:\n" + crashLogDir + crashLogFileName)
+                            .AddText(crashLogText)
                             .SetToastScenario(ToastScenario.Alarm)
                             .Show();
                         }
                         catch
                         {
-                            MessageBox.Show("Portals ran into an unexpected error and crashed.\n\nA crashlog has been created at:\n" + crashLogDir + crashLogFileName, "Crash", MessageBoxButton.OK, MessageBoxImage.Error);
+                            MessageBox.Show("Portals ran into an unexpected error and crashed.\n\n" + crashLogText, "Crash", MessageBoxButton.OK, MessageBoxImage.Error);
 
                         }
                     }

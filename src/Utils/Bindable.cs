@@ -39,13 +39,12 @@ public class Bindable : BindableBase
     protected bool UpdateSetting<T>(Setting<T> setting, T value, [CallerMemberName] string propertyName = null,
                                     string[] propsToNotify = null)
     {
-        // A null setting or a setting holding null is never updated, so a null value can't be
-        // replaced through this method.
-        if (setting == null || setting.Value == null) return false;
+        // A null setting is never updated; a setting holding null takes the new value.
+        if (setting == null) return false;
         
         // Equal values make no change and raise no notification, which avoids needless refreshes
         // and loops between bindings.
-        if (!setting.Value.Equals(value))
+        if (!Equals(setting.Value, value))
         {
             setting.Value = value;
             OnPropertyChanged(new PropertyChangedEventArgs(propertyName));

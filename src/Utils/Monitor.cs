@@ -76,6 +76,9 @@ namespace Portals.Utils {
     private void ProcessQueue(object sender, ElapsedEventArgs args) {
       // Drops an Elapsed call that overlaps a batch already being handed to the callback.
       if (this._isProcessing) { Log.Debug("ProcessQueue called but queue is already processing..."); return; }
+      // Taken before the batch is read, so watcher events cannot change it meanwhile and the
+      // finally block below always releases a lock that is held.
+      this.rwlock.EnterReadLock();
       try {
         int filesCount = this.filePaths.Values.Sum(entry => entry.Count);
         Log.Debug($"Timer elapsed... processing queue, {this.filePaths.Count} changeTypes, {filesCount} events fired.");
@@ -83,7 +86,6 @@ namespace Portals.Utils {
           Log.Debug($"    {s.Key} -> {s.Value.Count} -> {s.Value.Count - s.Value.Distinct().Count()} duplicates");
         }
 
-        this.rwlock.EnterReadLock();
         this._isProcessing = true;
         // Runs on a timer thread while holding the read lock, so incoming watcher events wait on
         // the write lock until the callback returns and the batch is cleared; they then start a
@@ -115,6 +117,14 @@ namespace Portals.Utils {
           this.watcher.EnableRaisingEvents = false;
           this.watcher.Dispose();
           this.watcher = null;
+        }
+
+        // A batch still pending would otherwise fire after the lock below is gone.
+        if (this.processTimer != null) {
+          this.processTimer.Stop();
+          this.processTimer.Elapsed -= this.ProcessQueue;
+          this.processTimer.Dispose();
+          this.processTimer = null;
         }
 
         if (this.rwlock != null) {

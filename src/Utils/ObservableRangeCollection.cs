@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.ComponentModel;
 using System.Collections.ObjectModel;
 
 #endregion
@@ -39,6 +40,8 @@ public class ObservableRangeCollection<T> : ObservableCollection<T>
         }
 
         // Raise the change event to reset the collection
+        OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+        OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
         OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
     }
 
@@ -59,6 +62,8 @@ public class ObservableRangeCollection<T> : ObservableCollection<T>
         }
 
         // Raise the change event to reset the collection
+        OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+        OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
         OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
     }
 }

@@ -1,3 +1,4 @@
+using Portals.Model;
 using Portals.Utils;
 using System.Collections.Specialized;
 using System.IO;
@@ -39,6 +40,30 @@ namespace Portals.Tests
             SpinWait.SpinUntil(() => Volatile.Read(ref calls) > 0, 10000);
             Thread.Sleep(2000);
             Assert.Equal(1, Volatile.Read(ref calls));
+        }
+
+        private class FolderSettingViewModel : Bindable
+        {
+            public Setting<string> Folder { get; } = new Setting<string>("folder", null);
+            public string FolderPath { get => Folder.Value; set => UpdateSetting(Folder, value); }
+        }
+
+        [Fact]
+        public void UpdateSettingStoresAValueOverNullAndNotifiesOnlyOnChange()
+        {
+            var viewModel = new FolderSettingViewModel();
+            int notifications = 0;
+            viewModel.PropertyChanged += (s, e) =>
+            {
+                notifications++;
+                Assert.Equal(nameof(FolderSettingViewModel.FolderPath), e.PropertyName);
+            };
+
+            viewModel.FolderPath = "C:\\Users";
+            viewModel.FolderPath = "C:\\Users";
+
+            Assert.Equal("C:\\Users", viewModel.Folder.Value);
+            Assert.Equal(1, notifications);
         }
 
         [Fact]

@@ -289,10 +289,9 @@ namespace Portals.Services.ProvidedServices
             #endregion
             foreach (var pvm in PortalService.Instance.Portals)
             {
-                // Portals start minimised only when the global hover setting is on. A portal that
-                // overrides the setting is minimised only if its own value is on, and is otherwise
-                // left as it is.
-                if (SettingsService.Instance.AppSettings.PortalSettings.AutoExpandMinimizeOnHover.Value)
+                // Portals start minimised when their hover setting is on: the portal's own value
+                // when it overrides the setting, the global one otherwise.
+                if (pvm.PtlSettings.AutoExpandMinimizeOnHover)
                 {
                     if (!pvm.PtlSettings.AutoExpandMinimizeOnHoverOverridden)
                     {

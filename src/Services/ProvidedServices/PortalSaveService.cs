@@ -54,9 +54,9 @@ namespace Portals.Services.ProvidedServices
                 // for as long as they continue.
                 while (_portalSaveRequests.TryTake(out _, _debounce)) { }
 
-                // snapshot on UI thread
+                // snapshot (a copy) on UI thread
                 var snapshot = Application.Current.Dispatcher.Invoke(
-                    () => PortalService.Instance.Portals.Select(p => p.ThisPortal).ToList());
+                    () => SerializerService.Instance.DeepCopy(PortalService.Instance.Portals.Select(p => p.ThisPortal).ToList()));
 
                 // save off UI thread
                 SerializerService.Instance.SavePortals(snapshot);
@@ -69,8 +69,8 @@ namespace Portals.Services.ProvidedServices
             {
                 while (_appSettingsSaveRequests.TryTake(out _, _debounce)) { }
 
-                // snapshot on UI thread
-                var snapshot = Application.Current.Dispatcher.Invoke(() => SettingsService.Instance.AppSettings);
+                // snapshot (a copy) on UI thread
+                var snapshot = Application.Current.Dispatcher.Invoke(() => SerializerService.Instance.DeepCopy(SettingsService.Instance.AppSettings));
 
                 // save off UI thread
                 SerializerService.Instance.SaveAppSettings(snapshot);

@@ -60,9 +60,8 @@ namespace Portals.Services.ProvidedServices
                                 string[] split = line.Split(new char[] { '=' }, 2);
                                 if (split.Length == 2)
                                 {
-                                    // Add throws on a repeated key. The catch below then ends
-                                    // parsing and keeps the entries read so far.
-                                    _config.Add(split[0], split[1]);
+                                    // A repeated key keeps its first value; parsing goes on.
+                                    _config.TryAdd(split[0], split[1]);
                                 }
                             }
                         }

@@ -91,11 +91,8 @@ public interface IImageList {
     [PreserveSig]
     int DragMove([In] int x, [In] int y);
 
-    /// <summary>
-    /// Takes the other list by ref, unlike Copy and Merge, which take it by value.
-    /// </summary>
     [PreserveSig]
-    int SetDragCursorImage(ref IImageList punk, [In] int iDrag, [In] int dxHotspot, [In] int dyHotspot);
+    int SetDragCursorImage([In] IImageList punk, [In] int iDrag, [In] int dxHotspot, [In] int dyHotspot);
 
     [PreserveSig]
     int DragShowNolock([In] int fShow);

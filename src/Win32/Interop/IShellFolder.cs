@@ -49,14 +49,10 @@ public interface IShellFolder {
         [In] nint pidl1,
         [In] nint pidl2);
 
-    /// <summary>
-    /// riid is passed by value here while the other methods pass it by ref; the marshalled form
-    /// differs between the two.
-    /// </summary>
     [PreserveSig]
     int CreateViewObject(
         [In] nint hwndOwner,
-        [In] Guid riid,
+        [In] ref Guid riid,
         out nint ppv);
 
     [PreserveSig]
