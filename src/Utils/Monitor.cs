@@ -82,8 +82,8 @@ namespace Portals.Utils {
       try {
         int filesCount = this.filePaths.Values.Sum(entry => entry.Count);
         Log.Debug($"Timer elapsed... processing queue, {this.filePaths.Count} changeTypes, {filesCount} events fired.");
-        foreach (KeyValuePair<WatcherChangeTypes, List<string>> s in this.filePaths) {
-          Log.Debug($"    {s.Key} -> {s.Value.Count} -> {s.Value.Count - s.Value.Distinct().Count()} duplicates");
+        foreach (KeyValuePair<WatcherChangeTypes, List<string>> changes in this.filePaths) {
+          Log.Debug($"    {changes.Key} -> {changes.Value.Count} -> {changes.Value.Count - changes.Value.Distinct().Count()} duplicates");
         }
 
         this._isProcessing = true;

@@ -29,12 +29,12 @@ public static class Utils
     public static string GenerateFolderName(string originalName, string parentFolder)
     {
         // Suffixes start at 1, so "Docs" becomes "Docs (1)" even when plain "Docs" is free.
-        int num = 0;
+        int suffix = 0;
         string folderName;
         do
         {
-            num++;
-            folderName = $"{originalName} ({num})";
+            suffix++;
+            folderName = $"{originalName} ({suffix})";
         } while (Directory.Exists($"{parentFolder}\\{folderName}"));
 
         // The check and the create are separate steps; a folder created in between is not

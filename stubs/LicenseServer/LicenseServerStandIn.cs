@@ -72,7 +72,7 @@ namespace Portals.Stubs
         {
             try
             {
-                response.StatusCode = 404;
+                response.StatusCode = (int)HttpStatusCode.NotFound;
                 response.ContentType = "application/json; charset=utf-8";
                 response.ContentLength64 = Refusal.Length;
                 response.OutputStream.Write(Refusal, 0, Refusal.Length);

@@ -62,7 +62,7 @@ public static class Shell32 {
     /// <summary>
     /// Any icon handles returned belong to the caller and must be destroyed after use.
     /// </summary>
-    [DllImport("Shell32.dll", CharSet = CharSet.Unicode, EntryPoint = "ExtractIconExW", ExactSpelling = true)]
+    [DllImport(DLLNAME, CharSet = CharSet.Unicode, EntryPoint = "ExtractIconExW", ExactSpelling = true)]
     public static extern int ExtractIconEx(string sFile,
                                            int iIndex,
                                            out nint piLargeVersion,
@@ -80,7 +80,7 @@ public static class Shell32 {
     [DllImport(DLLNAME)]
     public static extern int SHGetIconOverlayIndex(string pszIconPath, int iIconIndex);
 
-    [DllImport("Shell32.dll")]
+    [DllImport(DLLNAME)]
     public static extern int SHGetStockIconInfo(uint siid, Enums.SHGSI uFlags,
            ref Structs.SHSTOCKICONINFO psii);
 }
