@@ -66,15 +66,15 @@ namespace Portals.ViewModels
                 // setting is saved first, so the stored preference changes even if this registry
                 // step throws.
                 using var key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-                var appName = Assembly.GetEntryAssembly();
-                Static.Log.Debug($"Setting {key.Name} to: {appName.GetName().Name} -> {Environment.ProcessPath}");
+                var entryAssembly = Assembly.GetEntryAssembly();
+                Static.Log.Debug($"Setting {key.Name} to: {entryAssembly.GetName().Name} -> {Environment.ProcessPath}");
                 // The value name is the entry assembly name and the data is the executable's path
                 // (the assembly's own location is a .dll), so moving the executable leaves a stale
                 // path until this setter runs again.
                 if (value)
-                    key.SetValue(appName.GetName().Name, Environment.ProcessPath);
+                    key.SetValue(entryAssembly.GetName().Name, Environment.ProcessPath);
                 else
-                    key.DeleteValue(appName.GetName().Name, false);
+                    key.DeleteValue(entryAssembly.GetName().Name, false);
             }
         }
         public bool AutoUpdate
@@ -153,7 +153,7 @@ namespace Portals.ViewModels
             get => SettingsService.Instance.AppSettings.PeekKeyboardShortcut.Value;
             // The text property is listed as an extra name to notify, because its value is derived
             // from this list.
-            set => UpdateSetting(SettingsService.Instance.AppSettings.PeekKeyboardShortcut, value, nameof(PeekKeyboardShortcut), new string[] { nameof(PeekKeyboardShortCutText) });
+            set => UpdateSetting(SettingsService.Instance.AppSettings.PeekKeyboardShortcut, value, nameof(PeekKeyboardShortcut), new string[] { nameof(PeekKeyboardShortcutText) });
         }
         public List<int> ShowHideAllKeyboardShortcut
         {
@@ -193,26 +193,26 @@ namespace Portals.ViewModels
         /// with no separator. For example, LeftCtrl, LeftShift and P give "CTRL+SHIFT+P". An empty
         /// list gives an empty string.
         /// </summary>
-        public string PeekKeyboardShortCutText
+        public string PeekKeyboardShortcutText
         {
             get
             {
                 var shortcutString = "";
                 foreach (var key in PeekKeyboardShortcut)
                 {
-                    var k = KeyInterop.KeyFromVirtualKey(key);
-                    if (k.ToString().Equals("LeftCtrl") || k.ToString().Equals("RightCtrl"))
+                    var wpfKey = KeyInterop.KeyFromVirtualKey(key);
+                    if (wpfKey.ToString().Equals("LeftCtrl") || wpfKey.ToString().Equals("RightCtrl"))
                         shortcutString += "CTRL+";
-                    else if (k.ToString().Equals("LeftShift") || k.ToString().Equals("RightShift"))
+                    else if (wpfKey.ToString().Equals("LeftShift") || wpfKey.ToString().Equals("RightShift"))
                         shortcutString += "SHIFT+";
                     else
-                        shortcutString += k.ToString();
+                        shortcutString += wpfKey.ToString();
                 }
                 return shortcutString;
             }
         }
         /// <summary>
-        /// Uses the same formatting rules as PeekKeyboardShortCutText.
+        /// Uses the same formatting rules as PeekKeyboardShortcutText.
         /// </summary>
         public string ShowHideAllKeyboardShortcutText
         {
@@ -221,13 +221,13 @@ namespace Portals.ViewModels
                 var shortcutString = "";
                 foreach (var key in ShowHideAllKeyboardShortcut)
                 {
-                    var k = KeyInterop.KeyFromVirtualKey(key);
-                    if (k.ToString().Equals("LeftCtrl") || k.ToString().Equals("RightCtrl"))
+                    var wpfKey = KeyInterop.KeyFromVirtualKey(key);
+                    if (wpfKey.ToString().Equals("LeftCtrl") || wpfKey.ToString().Equals("RightCtrl"))
                         shortcutString += "CTRL+";
-                    else if (k.ToString().Equals("LeftShift") || k.ToString().Equals("RightShift"))
+                    else if (wpfKey.ToString().Equals("LeftShift") || wpfKey.ToString().Equals("RightShift"))
                         shortcutString += "SHIFT+";
                     else
-                        shortcutString += k.ToString();
+                        shortcutString += wpfKey.ToString();
                 }
                 return shortcutString;
             }
@@ -267,7 +267,7 @@ namespace Portals.ViewModels
         public DelegateCommand<string> SaveLocaleCommand => _saveLocaleCommand ?? (_saveLocaleCommand = new DelegateCommand<string>(ExecuteSaveLocaleCommand));
         public DelegateCommand ExportSettingsCommand => _exportSettingsCommand ?? (_exportSettingsCommand = new DelegateCommand(ExecuteExportSettingsCommand));
         public DelegateCommand ImportSettingsCommand => _importSettingsCommand ?? (_importSettingsCommand = new DelegateCommand(ExecuteImportSettingsCommand));
-        public DelegateCommand ChangeShowHideAllKeyboardShortcutCommand => _changeShowHideAllKeyboardShortcutCommand ?? (_changeShowHideAllKeyboardShortcutCommand = new DelegateCommand(ExecuteChangeShowHideAllKeyboardShortcutCommandCommand));
+        public DelegateCommand ChangeShowHideAllKeyboardShortcutCommand => _changeShowHideAllKeyboardShortcutCommand ?? (_changeShowHideAllKeyboardShortcutCommand = new DelegateCommand(ExecuteChangeShowHideAllKeyboardShortcutCommand));
         public DelegateCommand ChangePeekKeyboardShortcutCommand => _changePeekKeyboardShortcutCommand ?? (_changePeekKeyboardShortcutCommand = new DelegateCommand(ExecuteChangePeekKeyboardShortcutCommand));
         public DelegateCommand ChangeDefaultFolderPickerFolderCommand => _changeDefaultFolderPickerFolderCommand ?? (_changeDefaultFolderPickerFolderCommand = new DelegateCommand(ExecuteChangeDefaultFolderPickerFolderCommand));
         public DelegateCommand FullResetCommand => _fullResetCommand ?? (_fullResetCommand = new DelegateCommand(ExecuteFullResetCommand));
@@ -279,8 +279,8 @@ namespace Portals.ViewModels
             try
             {
                 Static.Log.Info($"Setting locale to: {locale}");
-                using (var _sw = new StreamWriter(EntryPoint.localeFilePath))
-                    _sw.Write(locale);
+                using (var writer = new StreamWriter(EntryPoint.localeFilePath))
+                    writer.Write(locale);
                 // The restart flag is set only by the Yes callback. Checking it right after
                 // ShowYesNo relies on that call blocking until the user answers.
                 var restart = false;
@@ -303,7 +303,7 @@ namespace Portals.ViewModels
         {
             SerializerService.Instance.ImportSettings();
         }
-        private void ExecuteChangeShowHideAllKeyboardShortcutCommandCommand()
+        private void ExecuteChangeShowHideAllKeyboardShortcutCommand()
         {
             // The callback runs only when the chooser returns a result. The text property is
             // refreshed by hand as well, even though the property setter also names it.
@@ -319,7 +319,7 @@ namespace Portals.ViewModels
             var chooser = new Views.KeyboardShortcutChooser(result =>
             {
                 PeekKeyboardShortcut = result;
-                OnPropertyChanged(new PropertyChangedEventArgs(nameof(PeekKeyboardShortCutText)));
+                OnPropertyChanged(new PropertyChangedEventArgs(nameof(PeekKeyboardShortcutText)));
             });
             chooser.ShowDialog();
         }

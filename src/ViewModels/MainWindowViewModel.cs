@@ -162,11 +162,11 @@ namespace Portals.ViewModels
             }
         }
 
-        DelegateCommand _ExitApplicationCommand;
+        DelegateCommand _exitApplicationCommand;
 
-        public DelegateCommand ExitApplicaionCommand => _ExitApplicationCommand ?? (_ExitApplicationCommand = new DelegateCommand(ExecuteExitApplicaionCommand));
+        public DelegateCommand ExitApplicationCommand => _exitApplicationCommand ?? (_exitApplicationCommand = new DelegateCommand(ExecuteExitApplicationCommand));
 
-        void ExecuteExitApplicaionCommand()
+        void ExecuteExitApplicationCommand()
         {
             Application.Current.Shutdown();
         }

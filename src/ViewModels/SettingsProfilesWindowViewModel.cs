@@ -111,9 +111,9 @@ public class SettingsProfilesWindowViewModel : Bindable
         SerializerService.Instance.SaveSettingsProfiles(SettingsService.Instance.SettingsProfiles.ToList());
     }
 
-    private void ExecuteApplySettingsProfileCommand(SettingsProfile prof)
+    private void ExecuteApplySettingsProfileCommand(SettingsProfile profile)
     {
-        SettingsService.Instance.ApplySettingsProfile(prof, true);
+        SettingsService.Instance.ApplySettingsProfile(profile, true);
     }
 
     private void ExecuteDeleteSettingsProfileCommand(SettingsProfile profile)

@@ -1,6 +1,5 @@
 using System.Windows;
 using Portals.ViewModels;
-using Action = System.Action;
 
 namespace Portals.Views;
 
@@ -15,6 +14,6 @@ public partial class WelcomeWindow
         DataContext = vm;
         // The view model closes this window by raising CloseWindow, so it needs no reference to
         // the view.
-        vm.CloseWindow += new Action(Close);
+        vm.CloseWindow += Close;
     }
 }
