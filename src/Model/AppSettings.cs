@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Keys = System.Windows.Forms.Keys;
 
 namespace Portals.Model
 {
@@ -39,14 +40,14 @@ namespace Portals.Model
         /// Virtual-key codes as the shortcut chooser makes them: Ctrl (162), Shift (160), then the
         /// key (72 = H). Never empty by default, since an empty shortcut matches every key.
         /// </summary>
-        public Setting<List<int>> ShowHideAllKeyboardShortcut { get; set; } = new Setting<List<int>>("show-hide-all-keyboard-shortcut", new List<int>() { 162, 160, 72 });
+        public Setting<List<int>> ShowHideAllKeyboardShortcut { get; set; } = new Setting<List<int>>("show-hide-all-keyboard-shortcut", new List<int>() { (int)Keys.LControlKey, (int)Keys.LShiftKey, (int)Keys.H });
 
         public Setting<bool> PeekEnabled { get; set; } = new Setting<bool>("peek-enabled", false);
 
         /// <summary>
         /// Ctrl+Shift+P (80 = P).
         /// </summary>
-        public Setting<List<int>> PeekKeyboardShortcut { get; set; } = new Setting<List<int>>("peek-keyboard-shortcut", new List<int>() { 162, 160, 80 });
+        public Setting<List<int>> PeekKeyboardShortcut { get; set; } = new Setting<List<int>>("peek-keyboard-shortcut", new List<int>() { (int)Keys.LControlKey, (int)Keys.LShiftKey, (int)Keys.P });
 
         public Setting<bool> DoubleClickDesktopToShowHideAllPortals { get; set; } = new Setting<bool>("double-click-desktop-to-show-hide-all-portals", false);
 

@@ -3,6 +3,7 @@ using Prism.Commands;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using Keys = System.Windows.Forms.Keys;
 
 namespace Portals.ViewModels
 {
@@ -64,12 +65,12 @@ namespace Portals.ViewModels
             if (System.Windows.Input.Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
             {
                 keyString += "CTRL+";
-                keyCodes.Add(162);
+                keyCodes.Add((int)Keys.LControlKey);
             }
             if (System.Windows.Input.Keyboard.Modifiers.HasFlag(ModifierKeys.Shift))
             {
                 keyString += "SHIFT+";
-                keyCodes.Add(160);
+                keyCodes.Add((int)Keys.LShiftKey);
             }
 
             // D0 to Z covers the digits and letters in one range of the Key enum.

@@ -18,6 +18,7 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Application = System.Windows.Application;
+using Keys = System.Windows.Forms.Keys;
 
 namespace Portals.Services.ProvidedServices
 {
@@ -516,17 +517,17 @@ namespace Portals.Services.ProvidedServices
             foreach (var key in keysDown)
             {
                 //Left and right Shift
-                if (key == 160 || key == 161)
+                if (key == (int)Keys.LShiftKey || key == (int)Keys.RShiftKey)
                 {
-                    if (keysToCheckAgainst.Contains(160) || keysToCheckAgainst.Contains(161))
+                    if (keysToCheckAgainst.Contains((int)Keys.LShiftKey) || keysToCheckAgainst.Contains((int)Keys.RShiftKey))
                     {
                         matchCount += 1;
                     }
                 }
                 //Left and right Ctrl
-                else if (key == 162 || key == 163)
+                else if (key == (int)Keys.LControlKey || key == (int)Keys.RControlKey)
                 {
-                    if (keysToCheckAgainst.Contains(162) || keysToCheckAgainst.Contains(163))
+                    if (keysToCheckAgainst.Contains((int)Keys.LControlKey) || keysToCheckAgainst.Contains((int)Keys.RControlKey))
                     {
                         matchCount += 1;
                     }
