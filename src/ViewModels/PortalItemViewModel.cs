@@ -25,7 +25,7 @@ namespace Portals.ViewModels
         void ExecuteRenameCommand()
         {
             // Uses the same effective (portal or application-wide) settings and the same
-            // case-insensitive link test as getName, so the rule matches the name being edited.
+            // case-insensitive link test as GetName, so the rule matches the name being edited.
             string fileExtension = ThisItem.IsDirectory ? "" : Path.GetExtension(ThisItem.FullPath).Trim();
             if (Parent.Parent.PtlSettings.ShowFileExtensions)
             {
@@ -105,7 +105,7 @@ namespace Portals.ViewModels
                 _timer = new Timer(1000);
                 // Elapsed runs on a thread-pool thread, not the UI thread; it only clears the
                 // timer field and never touches bound state.
-                _timer.Elapsed += delegate (object obj, ElapsedEventArgs args)
+                _timer.Elapsed += delegate (object sender, ElapsedEventArgs args)
                 {
                     _timer.Stop();
                     _timer.Dispose();
@@ -134,16 +134,16 @@ namespace Portals.ViewModels
         }
 
 
-        private DelegateCommand _itemPreviewMouseRightButtonUp;
-        public DelegateCommand ItemPreviewMouseRightButtonUp => _itemPreviewMouseRightButtonUp ?? (_itemPreviewMouseRightButtonUp = new DelegateCommand(ExecuteItemPreviewMouseRightButtonUp));
+        private DelegateCommand _itemPreviewMouseRightButtonUpCommand;
+        public DelegateCommand ItemPreviewMouseRightButtonUpCommand => _itemPreviewMouseRightButtonUpCommand ?? (_itemPreviewMouseRightButtonUpCommand = new DelegateCommand(ExecuteItemPreviewMouseRightButtonUpCommand));
 
-        void ExecuteItemPreviewMouseRightButtonUp()
+        void ExecuteItemPreviewMouseRightButtonUpCommand()
         {
-            DrawingPoint p = System.Windows.Forms.Cursor.Position;
+            DrawingPoint cursorPosition = System.Windows.Forms.Cursor.Position;
             // ContextMenuOpen stays true for the duration of ShowWindowsContextMenu, and the menu
             // acts on the panel's whole selection, not just this item.
             ContextMenuOpen = true;
-            Parent.Parent.ShowWindowsContextMenu(Parent.Parent.SelectedItems, p);
+            Parent.Parent.ShowWindowsContextMenu(Parent.Parent.SelectedItems, cursorPosition);
             ContextMenuOpen = false;
             // Minimizing is deferred until the menu returns, so the panel is not minimized while
             // the menu is still showing.
@@ -165,7 +165,7 @@ namespace Portals.ViewModels
         {
             get
             {
-                return getName();
+                return GetName();
             }
         }
 
@@ -298,12 +298,12 @@ namespace Portals.ViewModels
             {
                 try
                 {
-                    double viewSize = 0;
+                    double sizeInKilobytes = 0;
 
                     try
                     {
                         if (!File.GetAttributes(ThisItem.FullPath).HasFlag(FileAttributes.Directory))
-                            viewSize = Math.Ceiling((new FileInfo(ThisItem.FullPath).Length / 1024.00));
+                            sizeInKilobytes = Math.Ceiling((new FileInfo(ThisItem.FullPath).Length / 1024.00));
                     }
                     catch (FileNotFoundException)
                     {
@@ -312,7 +312,7 @@ namespace Portals.ViewModels
                         Static.Log.Error("Failed to get file size for: " + ThisItem.FullPath);
                     }
 
-                    return viewSize;
+                    return sizeInKilobytes;
                 }
                 catch
                 {
@@ -352,7 +352,7 @@ namespace Portals.ViewModels
 
         Timer _timer;
 
-        private string getName()
+        private string GetName()
         {
             // Folders always show their full name; the extension settings apply only to files.
             if (ThisItem.IsDirectory) return (new DirectoryInfo(ThisItem.FullPath).Name);

@@ -60,8 +60,8 @@ namespace Portals.Views
 
       private void TabItem_Drop(object sender, System.Windows.DragEventArgs e)
       {
-         var target = e.Source is TabItem ? e.Source as TabItem : null;
-         var source = e.Data.GetData(typeof(TabItem)) is TabItem ? e.Data.GetData(typeof(TabItem)) as TabItem : null;
+         var target = e.Source as TabItem;
+         var source = e.Data.GetData(typeof(TabItem)) as TabItem;
 
          // Only reorders between distinct tabs of the same TabControl, so tabs dropped from
          // elsewhere are ignored.
@@ -70,24 +70,24 @@ namespace Portals.Views
             // Move the source tab to the target's position
             Log.Debug("Re-ordering!");
 
-            if (DataContext is PortalWindowViewModel)
+            if (DataContext is PortalWindowViewModel viewModel)
             {
-               PortalTabViewModel SourceItem = source.DataContext as PortalTabViewModel;
-               PortalTabViewModel TargetItem = target.DataContext as PortalTabViewModel;
+               PortalTabViewModel sourceTab = source.DataContext as PortalTabViewModel;
+               PortalTabViewModel targetTab = target.DataContext as PortalTabViewModel;
 
                // Index is taken before Remove, so the source takes the target's old slot: [A,B,C],
                // A onto C gives [B,C,A]; C onto A gives [C,A,B].
-               int targetIndex = (DataContext as PortalWindowViewModel).Tabs.IndexOf(TargetItem);
-               (DataContext as PortalWindowViewModel).Tabs.Remove(SourceItem);
-               (DataContext as PortalWindowViewModel).Tabs.Insert(targetIndex, SourceItem);
-               (DataContext as PortalWindowViewModel).SelectedTab = SourceItem;
+               int targetIndex = viewModel.Tabs.IndexOf(targetTab);
+               viewModel.Tabs.Remove(sourceTab);
+               viewModel.Tabs.Insert(targetIndex, sourceTab);
+               viewModel.SelectedTab = sourceTab;
 
-               (DataContext as PortalWindowViewModel).ThisPortal.Tabs.Value.Clear();
+               viewModel.ThisPortal.Tabs.Value.Clear();
                // Rebuild the model's tab list in display order so the saved order matches what is
                // shown.
-               foreach (PortalTabViewModel ptvm in (DataContext as PortalWindowViewModel).Tabs)
+               foreach (PortalTabViewModel ptvm in viewModel.Tabs)
                {
-                  (DataContext as PortalWindowViewModel).ThisPortal.Tabs.Value.Add(ptvm.ThisTab);
+                  viewModel.ThisPortal.Tabs.Value.Add(ptvm.ThisTab);
                }
                // Saves every portal, not just this one; the result is discarded.
                _ = SerializerService.Instance.SavePortals(PortalService.Instance.Portals.Select(pwvm => pwvm.ThisPortal).ToList());
@@ -98,9 +98,9 @@ namespace Portals.Views
       private void PortalWindow_TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
       {
          Log.Info("Tab Changed!");
-         if (DataContext is PortalWindowViewModel)
+         if (DataContext is PortalWindowViewModel viewModel)
          {
-            (DataContext as PortalWindowViewModel).NotifyAll();
+            viewModel.NotifyAll();
          }
       }
 
@@ -247,7 +247,7 @@ namespace Portals.Views
             return;
          }
          e.Handled = true;
-         Item(sender)?.ItemPreviewMouseRightButtonUp.Execute();
+         Item(sender)?.ItemPreviewMouseRightButtonUpCommand.Execute();
       }
 
       private void Item_DragEnter(object sender, DragEventArgs e)
