@@ -151,8 +151,7 @@ namespace Portals
                 // NullReferenceException is caught below and only logged.
                 using var key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Themes\\Personalize", true);
                 var value = key.GetValue("AppsUseLightTheme");
-                bool success = int.TryParse(value.ToString(), out var appsUseLightTheme);
-                if (success)
+                if (int.TryParse(value.ToString(), out var appsUseLightTheme))
                 {
                     Log.Debug("AppsUseLightTheme is -> " + appsUseLightTheme);
                     // AppsUseLightTheme is 0 when the user picked dark mode for apps; any other
@@ -176,7 +175,7 @@ namespace Portals
             // Check locale
             Log.Info("Checking system locale...");
             CultureInfo cultureInfo = CultureInfo.CurrentUICulture;
-            string name = cultureInfo != null ? cultureInfo.Name : (string)null;
+            string name = cultureInfo != null ? cultureInfo.Name : null;
             Log.Info("System locale is: " + name);
 
             // Check if a locale file exists. If it does, use the locale therein.
@@ -393,10 +392,8 @@ namespace Portals
 
         private static void ProcessArgs(string[] args)
         {
-            string[] originalArgs = args.ToArray();
-
             // Try to auto-detect path/name in args
-            if (originalArgs.Length == 1) 
+            if (args.Length == 1) 
             {
                 if (args[0] == "NEW")
                 {
@@ -539,21 +536,21 @@ namespace Portals
             Log.Error("Caught Exception: " + exception.Source + "\n\n" + exception.Message + "\n\n" + exception.StackTrace);
             // Minute resolution in the name, e.g. 20240131_0915, so crashes in the same minute
             // append to one file.
-            string dt = DateTime.Now.ToString("yyyyMMdd_HHmm");
+            string timestamp = DateTime.Now.ToString("yyyyMMdd_HHmm");
 
-            string crashLogFileName = "portals-crashlog-" + dt + ".log";
+            string crashLogFileName = "portals-crashlog-" + timestamp + ".log";
 
             string appdataLoc = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             string crashLogDir = appdataLoc + "\\Portals\\crashlogs\\";
 
-            string v = "Unknown";
+            string version = "Unknown";
             string connected = "no";
             try
             {
                 // A failed request leaves connected as "no"; the check runs on the crashing thread
                 // and can delay the log by the request time.
-                var c = new System.Net.WebClient();    // test connection
-                using (var stream = c.OpenRead("http://www.google.com"))
+                var webClient = new System.Net.WebClient();    // test connection
+                using (var stream = webClient.OpenRead("http://www.google.com"))
                 {
                 }
                 connected = "yes";
@@ -561,11 +558,11 @@ namespace Portals
             catch { }
             try
             {
-                v = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
             }
             catch { }
             bool crashLogWritten = false;
-            string s = "Version: " + v + "\n" +
+            string crashReport = "Version: " + version + "\n" +
                 "Event Source: " + source + "\n" +
                 "Internet Connected: " + connected + "\n\n" +
                 "Exception Source: " + exception.Source + "\n\n" +
@@ -577,7 +574,7 @@ namespace Portals
                 Directory.CreateDirectory(crashLogDir);
                 // Append, not overwrite, so multiple exceptions within one minute are all kept in
                 // the same file.
-                File.AppendAllText(crashLogDir + crashLogFileName, s);
+                File.AppendAllText(crashLogDir + crashLogFileName, crashReport);
                 crashLogWritten = true;
             }
             catch { }

@@ -19,17 +19,17 @@ namespace Portals
         private const string QUICKLOOK_PROCESSNAME = "QuickLook";
         private const string SEER_PROCESSNAME = "Seer";
         private const int SEER_INVOKE_W32 = 5000;
-        public static void Quicklook(string fileName, bool toggle = true)
+        public static void PreviewFileInQuickLook(string fileName, bool toggle = true)
         {
-            Process[] ql = Process.GetProcessesByName(QUICKLOOK_PROCESSNAME);
-            if (ql.Length == 0)
+            Process[] quickLookProcesses = Process.GetProcessesByName(QUICKLOOK_PROCESSNAME);
+            if (quickLookProcesses.Length == 0)
             {
                 Static.Log.Debug("Quicklook not runnung!");
                 return;
             }
             Static.Log.Info("Quicklook triggered...");
 
-            bool alreadyopen = IsWindowVisible("Quicklook.exe");
+            bool alreadyopen = IsWindowOfClassVisible("Quicklook.exe");
             Static.Log.Debug("toggle: " + toggle.ToString() + " || AlreadyOpen: " + alreadyopen.ToString());
 
             // A non-toggle call only switches an open preview to the new file, so it does nothing
@@ -44,8 +44,8 @@ namespace Portals
             // running under this account.
             string pipeName = "QuickLook.App.Pipe." + WindowsIdentity.GetCurrent().User?.Value;
 
-            string MakeText = "QuickLook.App.PipeMessages.Toggle";
-            string SwitchText = "QuickLook.App.PipeMessages.Switch";
+            string toggleMessage = "QuickLook.App.PipeMessages.Toggle";
+            string switchMessage = "QuickLook.App.PipeMessages.Switch";
 
             // A null file name still sends the command, with nothing after the "|" separator.
             fileName ??= "";
@@ -57,7 +57,7 @@ namespace Portals
 
                 // Switch is sent only when the preview is open and toggle is false. Every other
                 // case sends Toggle, which opens or closes it.
-                string message = alreadyopen && !toggle ? SwitchText : MakeText;
+                string message = alreadyopen && !toggle ? switchMessage : toggleMessage;
 
                 using var sw = new StreamWriter(pipeClient);
                 sw.WriteLine(message + "|" + fileName);
@@ -69,15 +69,15 @@ namespace Portals
         }
         public static void PreviewFileInSeer(string filePath, bool toggle = true)
         {
-            Process[] seer = Process.GetProcessesByName(SEER_PROCESSNAME);
-            if (seer.Length == 0)
+            Process[] seerProcesses = Process.GetProcessesByName(SEER_PROCESSNAME);
+            if (seerProcesses.Length == 0)
             {
                 Static.Log.Debug("Seer not runnung!");
                 return;
             }
 
             // Not the 'toggle' button, so if its not open give in
-            if (!IsWindowVisible(SEER_CLASS_NAME) && !toggle)
+            if (!IsWindowOfClassVisible(SEER_CLASS_NAME) && !toggle)
             {
                 return;
             }
@@ -117,7 +117,7 @@ namespace Portals
         /// <param name="source"></param>
         /// <param name="toCheck"></param>
         /// <returns></returns>
-        private static bool CustomContains(this string source, string toCheck)
+        private static bool ContainsIgnoreCaseAndAccents(this string source, string toCheck)
         {
             var compareInfo = new CultureInfo("en-US").CompareInfo;
             // Case and accents are ignored, so "Quicklook.exe" also matches a class name that
@@ -131,22 +131,22 @@ namespace Portals
         /// <returns></returns>
         private static ArrayList GetAllWindows()
         {
-            ArrayList lWindows = new ArrayList();
-            User32.EnumedWindow mCallBackPtr = (IntPtr windowHandle, ArrayList windowHandles) =>
+            ArrayList windows = new ArrayList();
+            User32.EnumedWindow callback = (IntPtr windowHandle, ArrayList windowHandles) =>
             {
                 windowHandles.Add(windowHandle);
                 return true;   // return true to continue the enumeration
             };
 
-            User32.EnumWindows(mCallBackPtr, lWindows);
-            return lWindows;
+            User32.EnumWindows(callback, windows);
+            return windows;
         }
         /// <summary>
         /// For QL its class doesnt contain the name, because of that enumwindows to search all the window classes
         /// </summary>
         /// <param name="classNameContaining"></param>
         /// <returns></returns>
-        private static bool IsWindowVisible(string classNameContaining)
+        private static bool IsWindowOfClassVisible(string classNameContaining)
         {
             bool isVisible = false;
             ArrayList allWindows = GetAllWindows();
@@ -156,15 +156,13 @@ namespace Portals
                 const int nChars = 256;
                 var className = new StringBuilder(nChars);
                 // A zero result means the class name could not be read, so that window is skipped.
-                int classResult = User32.GetClassName(windowHandle, className, className.Capacity);
-                if (classResult != 0)
+                if (User32.GetClassName(windowHandle, className, className.Capacity) != 0)
                 {
-                    if (className.ToString().CustomContains(classNameContaining))
+                    if (className.ToString().ContainsIgnoreCaseAndAccents(classNameContaining))
                     {
-                        bool windowVisible = User32.IsWindowVisible(windowHandle);
                         // The search stops at the first visible match. A hidden match is only
                         // logged, and the search goes on.
-                        if (windowVisible)
+                        if (User32.IsWindowVisible(windowHandle))
                         {
                             isVisible = true;
                             break;

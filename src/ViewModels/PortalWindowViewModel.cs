@@ -550,7 +550,7 @@ namespace Portals.ViewModels
                     switch (SettingsService.Instance.AppSettings.SelectedFilePreviewIntegration.Value)
                     {
                         case 1:
-                            FilePreviewIntegrations.Quicklook(paths[0]);
+                            FilePreviewIntegrations.PreviewFileInQuickLook(paths[0]);
                             return true;
                         case 2:
                             FilePreviewIntegrations.PreviewFileInSeer(paths[0]);
