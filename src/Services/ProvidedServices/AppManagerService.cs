@@ -97,16 +97,14 @@ namespace Portals.Services.ProvidedServices
             MainWindowViewModel = new MainWindowViewModel();
 
             MainWindow mw = new MainWindow(MainWindowViewModel);
-            WindowInteropHelper helper = new WindowInteropHelper(mw);
             // This creates the Win32 handle without showing the window, so handle-dependent code
             // works while the window stays hidden.
-            helper.EnsureHandle();
+            new WindowInteropHelper(mw).EnsureHandle();
             Application.Current.MainWindow = mw;
 
             if (mw.DataContext is MainWindowViewModel vm)
             {
-                var currentCi = System.Globalization.CultureInfo.CurrentUICulture;
-                var currentLocale = currentCi?.Name;
+                var currentLocale = System.Globalization.CultureInfo.CurrentUICulture?.Name;
 
                 Log.Info("Current Culture is: " + currentLocale);
 
@@ -341,7 +339,7 @@ namespace Portals.Services.ProvidedServices
                     //Create folder
                     try
                     {
-                        var path = Directory.CreateDirectory(SettingsService.Instance.AppSettings.DefaultFolderPickerFolder.Value + "\\" + folderName);
+                        Directory.CreateDirectory(SettingsService.Instance.AppSettings.DefaultFolderPickerFolder.Value + "\\" + folderName);
                         portalPath = SettingsService.Instance.AppSettings.DefaultFolderPickerFolder.Value + "\\" + folderName;
                     }
                     catch (Exception e)
@@ -460,12 +458,12 @@ namespace Portals.Services.ProvidedServices
                         //re enable keeponbottom
                         WindowService.Instance.SetKeepOnBottom(true);
 
-                        foreach (var win in PortalService.Instance.Portals)
+                        foreach (var portal in PortalService.Instance.Portals)
                         {
-                            win.ThisWindow.Topmost = false;
+                            portal.ThisWindow.Topmost = false;
                             // Each portal is pushed back to the bottom of the z-order once it is
                             // no longer topmost.
-                            WindowService.Instance.MoveToBottom(win.ThisWindow);
+                            WindowService.Instance.MoveToBottom(portal.ThisWindow);
                         }
                         PortalService.Instance.PeekActive = false;
                     }
@@ -474,9 +472,9 @@ namespace Portals.Services.ProvidedServices
                         //TEMPORAIRLY disable keeponbottom as this breaks the peek functionality
                         WindowService.Instance.SetKeepOnBottom(false);
 
-                        foreach (var win in PortalService.Instance.Portals)
+                        foreach (var portal in PortalService.Instance.Portals)
                         {
-                            win.ThisWindow.Topmost = true;
+                            portal.ThisWindow.Topmost = true;
                         }
                         PortalService.Instance.PeekActive = true;
                     }
@@ -550,62 +548,52 @@ namespace Portals.Services.ProvidedServices
         /// long settings are handled. A value that fails to parse leaves the setting unchanged.
         /// Double.TryParse uses the current culture.
         /// </summary>
-        private void ProcessRemoteConfig<T>(T obj)
+        private void ProcessRemoteConfig<T>(T settings)
         {
             var properties = typeof(T).GetProperties();
             foreach(var property in properties)
             {
-                var val = property.GetValue(obj, null);
-                if(val is Setting)
+                var val = property.GetValue(settings, null);
+                if(val is Setting setting)
                 {
-                    var setting = (Setting)val;
                     var rcValue = RemoteConfigService.Instance.GetValue(setting.Identifier);
                     if (rcValue != null)
                     {
-                        if (setting is Setting<string>)
+                        if (setting is Setting<string> stringSetting)
                         {
-                            var strVal = (Setting<string>)(object)setting;
-                            strVal.Value = rcValue;
+                            stringSetting.Value = rcValue;
                             Log.Info($"Setting {property.Name} ({setting.Identifier}) to {rcValue}");
                         }
-                        else if (setting is Setting<bool>)
+                        else if (setting is Setting<bool> boolSetting)
                         {
-                            var boolVal = (Setting<bool>)(object)setting;
-                            var success = Boolean.TryParse(rcValue, out var boolResult);
-                            if (success)
+                            if (Boolean.TryParse(rcValue, out var boolResult))
                             {
                                 Log.Info($"Setting {property.Name} ({setting.Identifier}) to {boolResult}");
-                                boolVal.Value = boolResult;
+                                boolSetting.Value = boolResult;
                             }
                         }
-                        else if (setting is Setting<int>)
+                        else if (setting is Setting<int> intSetting)
                         {
-                            var intVal = (Setting<int>)(object)setting;
-                            var success = Int32.TryParse(rcValue, out var intResult);
-                            if (success)
+                            if (Int32.TryParse(rcValue, out var intResult))
                             {
                                 Log.Info($"Setting {property.Name} ({setting.Identifier}) to {intResult}");
-                                intVal.Value = intResult;
+                                intSetting.Value = intResult;
                             }
                         }
-                        else if (setting is Setting<double>)
+                        else if (setting is Setting<double> doubleSetting)
                         {
-                            var doubleVal = (Setting<double>)(object)setting;
-                            var success = Double.TryParse(rcValue, out var doubleResult);
-                            if (success)
+                            if (Double.TryParse(rcValue, out var doubleResult))
                             {
                                 Log.Info($"Setting {property.Name} ({setting.Identifier}) to {doubleResult}");
-                                doubleVal.Value = doubleResult;
+                                doubleSetting.Value = doubleResult;
                             }
                         }
-                        else if (setting is Setting<long>)
+                        else if (setting is Setting<long> longSetting)
                         {
-                            var longVal = (Setting<long>)(object)setting;
-                            var success = long.TryParse(rcValue, out var longResult);
-                            if (success)
+                            if (long.TryParse(rcValue, out var longResult))
                             {
                                 Log.Info($"Setting {property.Name} ({setting.Identifier}) to {longResult}");
-                                longVal.Value = longResult;
+                                longSetting.Value = longResult;
                             }
                         }
                     }

@@ -30,31 +30,31 @@ namespace Portals.Services.ProvidedServices
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                var rb = new MaterialInputWindow();
-                rb.setTitle(title);
-                rb.setMessage(message);
-                rb.setInputBoxText(inputBoxText);
-                rb.setTitlebarColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLBackgroundElevation0"]);
+                var inputWindow = new MaterialInputWindow();
+                inputWindow.setTitle(title);
+                inputWindow.setMessage(message);
+                inputWindow.setInputBoxText(inputBoxText);
+                inputWindow.setTitlebarColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLBackgroundElevation0"]);
                 // Only the negative button is shown, labelled Done. Input reaches the caller
                 // through inputChangedCommand as it changes, not through a confirm button.
-                rb.setPositiveButtonVisible(false);
-                rb.setNegativeButtonText(Properties.Resources.Done);
-                rb.setNegativeButtonColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLButtonBackground"]);
+                inputWindow.setPositiveButtonVisible(false);
+                inputWindow.setNegativeButtonText(Properties.Resources.Done);
+                inputWindow.setNegativeButtonColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLButtonBackground"]);
                 // A null callback is skipped, so the window gets no command for that event.
                 if (inputChangedCommand != null)
                 {
-                    rb.setInputChangedCommand(new DelegateCommand<string>(inputChangedCommand));
+                    inputWindow.setInputChangedCommand(new DelegateCommand<string>(inputChangedCommand));
                 }
                 if(onWindowCloseCommand != null)
                 {
-                    rb.setOnWindowClosedCommand(new DelegateCommand<string>(onWindowCloseCommand));
+                    inputWindow.setOnWindowClosedCommand(new DelegateCommand<string>(onWindowCloseCommand));
                 }
                 if (modal)
                 {
-                    rb.ShowDialog();
+                    inputWindow.ShowDialog();
                 } else
                 {
-                    rb.Show();
+                    inputWindow.Show();
                 }
             });
         }
@@ -63,19 +63,19 @@ namespace Portals.Services.ProvidedServices
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                var rb = new MaterialMessageBox();
-                rb.setTitle(title);
-                rb.setMessage(message);
-                rb.setTitlebarColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLBackgroundElevation0"]);
-                rb.setIcon("\xF8B6");
-                rb.setIconColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLForeground"]);
-                rb.setNegativeButtonColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLBackgroundElevation1"]);
-                rb.setPositiveButtonVisible(false);
-                rb.setNegativeButtonText(Properties.Resources.OK);
+                var messageBox = new MaterialMessageBox();
+                messageBox.setTitle(title);
+                messageBox.setMessage(message);
+                messageBox.setTitlebarColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLBackgroundElevation0"]);
+                messageBox.setIcon("\xF8B6");
+                messageBox.setIconColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLForeground"]);
+                messageBox.setNegativeButtonColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLBackgroundElevation1"]);
+                messageBox.setPositiveButtonVisible(false);
+                messageBox.setNegativeButtonText(Properties.Resources.OK);
                 // The sound plays before ShowDialog because ShowDialog blocks until the box is
                 // closed.
                 SystemSounds.Hand.Play();
-                rb.ShowDialog();
+                messageBox.ShowDialog();
             });
             
         }
@@ -84,17 +84,17 @@ namespace Portals.Services.ProvidedServices
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                var rb = new MaterialMessageBox();
-                rb.setTitle(title);
-                rb.setMessage(message);
-                rb.setTitlebarColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLBackgroundElevation0"]);
-                rb.setIcon("\xE88E");
-                rb.setIconColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLForeground"]);
-                rb.setNegativeButtonVisible(false);
-                rb.setPositiveButtonText(Properties.Resources.OK);
-                rb.setPositiveButtonColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLButtonBackground"]);
+                var messageBox = new MaterialMessageBox();
+                messageBox.setTitle(title);
+                messageBox.setMessage(message);
+                messageBox.setTitlebarColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLBackgroundElevation0"]);
+                messageBox.setIcon("\xE88E");
+                messageBox.setIconColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLForeground"]);
+                messageBox.setNegativeButtonVisible(false);
+                messageBox.setPositiveButtonText(Properties.Resources.OK);
+                messageBox.setPositiveButtonColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLButtonBackground"]);
                 SystemSounds.Beep.Play();
-                rb.ShowDialog();
+                messageBox.ShowDialog();
             });
         }
 
@@ -106,27 +106,27 @@ namespace Portals.Services.ProvidedServices
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                var rb = new MaterialMessageBox();
-                rb.setTitle(title);
-                rb.setMessage(message);
-                rb.setTitlebarColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLBackgroundElevation0"]);
-                rb.setIcon("\xE88E");
-                rb.setIconColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLForeground"]);
-                rb.setPositiveButtonText(Properties.Resources.Yes);
-                rb.setPositiveButtonColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLButtonBackground"]);
+                var messageBox = new MaterialMessageBox();
+                messageBox.setTitle(title);
+                messageBox.setMessage(message);
+                messageBox.setTitlebarColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLBackgroundElevation0"]);
+                messageBox.setIcon("\xE88E");
+                messageBox.setIconColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLForeground"]);
+                messageBox.setPositiveButtonText(Properties.Resources.Yes);
+                messageBox.setPositiveButtonColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLButtonBackground"]);
                 // Null commands are left unset, so that button gets no action.
                 if (yesCommand != null)
                 {
-                    rb.setPositiveButtonCommand(new DelegateCommand(yesCommand));
+                    messageBox.setPositiveButtonCommand(new DelegateCommand(yesCommand));
                 }
-                rb.setNegativeButtonText(Properties.Resources.No);
-                rb.setNegativeButtonColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLButtonBackground"]);
+                messageBox.setNegativeButtonText(Properties.Resources.No);
+                messageBox.setNegativeButtonColor((SolidColorBrush)System.Windows.Application.Current.Resources["PTLButtonBackground"]);
                 if (noCommand != null)
                 {
-                    rb.setNegativeButtonCommand(new DelegateCommand(noCommand));
+                    messageBox.setNegativeButtonCommand(new DelegateCommand(noCommand));
                 }
                 SystemSounds.Beep.Play();
-                rb.ShowDialog();
+                messageBox.ShowDialog();
             });
         }
     }

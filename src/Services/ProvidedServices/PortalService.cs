@@ -68,10 +68,9 @@ namespace Portals.Services.ProvidedServices
             {
                 // The loop runs over a copy so that closing a portal can change Portals without
                 // breaking the enumeration.
-                var temp = new List<PortalWindowViewModel>(Portals);
-                foreach(var port in temp)
+                foreach(var portal in new List<PortalWindowViewModel>(Portals))
                 {
-                    port.ClosePortal(false, true);
+                    portal.ClosePortal(false, true);
                 }
                 SerializerService.Instance.SavePortals(Portals.Select(pwvm => pwvm.ThisPortal).ToList());
             }

@@ -141,12 +141,12 @@ namespace Portals.Services.ProvidedServices
             {
                 try
                 {
-                    using (StreamReader dataStream = new StreamReader(path))
+                    using (StreamReader reader = new StreamReader(path))
                     {
                         XmlSerializer serializer = GetSerializer<T>();
-                        T result = (T)serializer.Deserialize(dataStream);
-                        dataStream.Close();
-                        dataStream.Dispose();
+                        T result = (T)serializer.Deserialize(reader);
+                        reader.Close();
+                        reader.Dispose();
                         return result;
                     }
                 }
@@ -186,9 +186,9 @@ namespace Portals.Services.ProvidedServices
             return Retrieve<List<DisplaySetup>>(SAVE_DIR + DISPLAYSETUPS_FILENAME);
         }
 
-        public void SaveLayouts(List<Layout> setups)
+        public void SaveLayouts(List<Layout> layouts)
         {
-            Serialize(setups, SAVE_DIR + LAYOUTS_FILENAME);
+            Serialize(layouts, SAVE_DIR + LAYOUTS_FILENAME);
         }
 
         /// <summary>
