@@ -38,10 +38,10 @@ namespace Portals.Model
                 return false;
             for (int i = 0; i < Displays.Count; i++)
             {
-                var a = Displays[i];
-                var b = other.Displays[i];
-                if (a.DeviceName != b.DeviceName || a.X != b.X || a.Y != b.Y
-                    || a.Width != b.Width || a.Height != b.Height || a.Primary != b.Primary)
+                var display = Displays[i];
+                var otherDisplay = other.Displays[i];
+                if (display.DeviceName != otherDisplay.DeviceName || display.X != otherDisplay.X || display.Y != otherDisplay.Y
+                    || display.Width != otherDisplay.Width || display.Height != otherDisplay.Height || display.Primary != otherDisplay.Primary)
                     return false;
             }
             return true;

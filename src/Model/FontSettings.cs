@@ -39,25 +39,24 @@ namespace Portals.Model
         /// Weight and stretch are rebuilt from their OpenType numbers, and the style is looked up
         /// by name among FontStyles' static properties, ignoring case.
         /// </summary>
-        public static FamilyTypeface toFamilyTypeface(FontSettings myFontTypeFace)
+        public static FamilyTypeface toFamilyTypeface(FontSettings fontSettings)
         {
-            if (myFontTypeFace == null)
+            if (fontSettings == null)
                 return null;
 
 
             FamilyTypeface newFamilyTypeface = new FamilyTypeface
             {
-                Weight = FontWeight.FromOpenTypeWeight(myFontTypeFace.Weight),
-                Stretch = FontStretch.FromOpenTypeStretch(myFontTypeFace.Stretch),
+                Weight = FontWeight.FromOpenTypeWeight(fontSettings.Weight),
+                Stretch = FontStretch.FromOpenTypeStretch(fontSettings.Stretch),
             };
 
             // A null or unknown style name throws inside this block, and the style falls back to
             // FontStyles.Normal.
             try
             {
-                var styleProperty = typeof(FontStyles).GetProperty(myFontTypeFace.Style, System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
-                FontStyle? style = (FontStyle?)styleProperty.GetValue(null, null);
-                newFamilyTypeface.Style = (FontStyle)style;
+                var styleProperty = typeof(FontStyles).GetProperty(fontSettings.Style, System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+                newFamilyTypeface.Style = (FontStyle)styleProperty.GetValue(null, null);
             }
             catch (Exception)
             {

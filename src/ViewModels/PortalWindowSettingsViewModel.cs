@@ -1769,10 +1769,8 @@ public sealed class PortalWindowSettingsViewModel : Bindable
     /// </summary>
     private void ExecuteCopySettingsCommand()
     {
-        var clipboard = Portal.Settings;
         // Stores a deep copy. Later edits to this portal do not change what a paste will apply.
-        var copy = SerializerService.Instance.DeepCopy(clipboard);
-        PortalService.Instance.Clipboard = copy;
+        PortalService.Instance.Clipboard = SerializerService.Instance.DeepCopy(Portal.Settings);
         NotifyAll();
     }
     
@@ -1786,12 +1784,10 @@ public sealed class PortalWindowSettingsViewModel : Bindable
     {
         if (PortalService.Instance.Clipboard != null)
         {
-            var clipboard = PortalService.Instance.Clipboard;
             // Copies again on every paste, so portals pasted from the same clipboard never share
             // one settings object. Editing one does not affect the others or the clipboard.
-            var copy = SerializerService.Instance.DeepCopy(clipboard);
             // Replaces the whole settings object, including override flags, with the copied one.
-            Portal.Settings = copy;
+            Portal.Settings = SerializerService.Instance.DeepCopy(PortalService.Instance.Clipboard);
             NotifyAll();
         }
     }

@@ -55,10 +55,9 @@ namespace PortalsMVVM.Domain
             {
                 // Matches the style name case-insensitively against the static FontStyles
                 // properties, so "italic" gives FontStyles.Italic.
-                System.Reflection.PropertyInfo pInfo = typeof(FontStyles).GetProperty(myFontTypeFace.Style, System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
-                var pValue = (FontStyle)pInfo.GetValue(null, null);
-                familyTypeface.Style = pValue;
-            } catch (System.Exception other)
+                System.Reflection.PropertyInfo styleProperty = typeof(FontStyles).GetProperty(myFontTypeFace.Style, System.Reflection.BindingFlags.IgnoreCase | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+                familyTypeface.Style = (FontStyle)styleProperty.GetValue(null, null);
+            } catch (System.Exception)
             {
                 // An unknown or null style name lands here and falls back to Normal instead of
                 // failing.
